@@ -1,0 +1,4 @@
+public class ArmData : ItemData {
+	public float loseBonus;
+	public float winBonus;
+}

@@ -1,0 +1,3 @@
+public class ScopeData : ItemData {
+	public float zoom;
+}

@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts from a clean scene with the game data loaded, and fails if an error was logged.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+	protected GameTest()
+	{
+		EngineLoop.Reset();
+		GameDataBase.GetInstance().Initialize();
+		GameDataBase.GetInstance().LoadData();
+	}
+
+	public virtual void Dispose()
+	{
+		Assert.Empty(EngineLoop.errors);
+	}
+
+	/// <summary>What the action prints.</summary>
+	protected static string Printed(Action action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return printed.ToString();
+	}
+}
