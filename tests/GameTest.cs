@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
 
@@ -13,6 +14,7 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		EngineLoop.Reset();
+		AdNetwork.Reset();
 		GameDataBase.GetInstance().Initialize();
 		GameDataBase.GetInstance().LoadData();
 	}

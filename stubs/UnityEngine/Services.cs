@@ -125,10 +125,11 @@ namespace UnityEngine
 			return prefab;
 		}
 
-		/// <summary>The asset at that path when it is of that type, else null.</summary>
+		/// <summary>The asset at that path when it is of that type, else null. Any path gives a blank clip.</summary>
 		public static Object Load(string path, Type systemTypeInstance)
 		{
-			Object asset = Load(path);
+			Object asset = typeof(AudioClip) == systemTypeInstance ? new AudioClip() : Load(path);
+			asset.name = Path.GetFileName(path);
 			return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
 		}
 	}

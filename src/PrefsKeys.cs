@@ -1,0 +1,8 @@
+/// <summary>
+/// The keys of the values saved on the device.
+/// </summary>
+public enum PrefsKeys {
+	SettingBGM,
+	SettingSFX,
+	ReviewPopupShowCount
+}

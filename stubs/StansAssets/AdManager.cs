@@ -1,0 +1,17 @@
+// Stand-ins for Stan's Assets' Ultimate Mobile ad manager events and IOS Native logger (the plug-in is not
+// available here). The logger prints.
+using System;
+using UnityEngine;
+
+public static class UM_AdManager
+{
+	public static event Action OnBannerFailedToLoad;
+}
+
+public static class ISN_Logger
+{
+	public static void Log(object message, LogType logType = LogType.Log)
+	{
+		Debug.Log("ISN_Logger [" + logType + "] " + message);
+	}
+}
