@@ -192,13 +192,13 @@ public class ChargeShopContainer : MonoBehaviour {
 		if (purchaseShopData == null)
 			return;
 
-		if(GameManager.Instance.gamePlayMode >= GamePlayType.PvP_NewEarn && GameManager.Instance.gamePlayMode <= GamePlayType.PvP_Scheduled) {
+		if(GameManager.Instance.gamePlayMode >= GamePlayMode.Multi_1 && GameManager.Instance.gamePlayMode <= GamePlayMode.Multi_5) {
 			// 메세지 다이얼로그.
 			PopupDialogController.Create(StringDatabase.GetString("UI_DialogTitleMessage"), StringDatabase.GetString("UI_MultiplayingItemCanNotBuyDesc"), PopupType.MB_OK, null, "OnConfirm", "OnCancel", "");
 			return;
 		}
 		
-		if(purchaseShopData.type == ShopData.ChargeType._Cash) {
+		if(purchaseShopData.type == ShopData.ChargeType._Dia) {
 			GameManager.Instance.isPurchasing = true;
 			StartPurchase();
 		}

@@ -7,6 +7,9 @@ using UnityEngine;
 public static class Common {
 	private static Dictionary<string, Object> resourceCache = new Dictionary<string, Object>();
 
+	/// <summary>The player's profile.</summary>
+	public static UserInfo mainUserInfo;
+
 	/// <summary>
 	/// Loads an asset from Resources as the type of the file. With isCache the asset is kept, and later
 	/// loads of the same path get it, until ResourceUnload releases it.

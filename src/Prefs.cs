@@ -31,4 +31,14 @@ public static class Prefs {
 	{
 		PlayerPrefs.SetInt(key.ToString(), value);
 	}
+
+	public static string GetString(PrefsKeys key)
+	{
+		return PlayerPrefs.GetString(key.ToString(), string.Empty);
+	}
+
+	public static void SetString(PrefsKeys key, string value)
+	{
+		PlayerPrefs.SetString(key.ToString(), value);
+	}
 }

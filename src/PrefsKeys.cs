@@ -4,5 +4,6 @@
 public enum PrefsKeys {
 	SettingBGM,
 	SettingSFX,
-	ReviewPopupShowCount
+	ReviewPopupShowCount,
+	UserInfo
 }

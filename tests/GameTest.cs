@@ -17,11 +17,19 @@ public abstract class GameTest : IDisposable
 		AdNetwork.Reset();
 		GameDataBase.GetInstance().Initialize();
 		GameDataBase.GetInstance().LoadData();
+		BillingStore.Reset();
+		Common.mainUserInfo = new UserInfo();
 	}
 
 	public virtual void Dispose()
 	{
 		Assert.Empty(EngineLoop.errors);
+	}
+
+	/// <summary>The text of the dialog that is open.</summary>
+	protected static string DialogText()
+	{
+		return UnityEngine.Object.FindObjectOfType<PopupDialogController>().descLabel.text;
 	}
 
 	/// <summary>What the action prints.</summary>

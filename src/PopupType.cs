@@ -1,0 +1,4 @@
+public enum PopupType {
+	MB_OK,
+	MB_OKCancle
+}
