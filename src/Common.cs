@@ -9,6 +9,34 @@ public static class Common {
 
 	/// <summary>The player's profile.</summary>
 	public static UserInfo mainUserInfo;
+	/// <summary>The rival's: the computer's, or the second local player's.</summary>
+	public static UserInfo rivalUserInfo;
+
+	/// <summary>What the game scene plays, chosen in the lobby.</summary>
+	public static StageData nowStageData;
+	public static SingleModeData singleModeData;
+
+	/// <summary>The game scene's manager, set when it wakes.</summary>
+	public static InGameManager InGmaeManager;
+	/// <summary>The stage's object, which popups shown where a target was hit are attached to.</summary>
+	public static GameObject AttachTargetObject;
+
+	/// <summary>The cash price of a stage's first, second and later continues.</summary>
+	public static int[] stageContinueCashValue = { 10, 20, 30 };
+	/// <summary>The bullets a continue gives.</summary>
+	public static int stageContinueAddBullet = 3;
+	/// <summary>The multiplayer score a win gives, in each mode from Multi_1.</summary>
+	public static int[] multiPrize = { 10, 20, 30, 40, 50 };
+
+	/// <summary>The chance, in percent, that a bonus target appears on a turn, and that it is a cash one.</summary>
+	public static float apearBonusTargetPer = 30f;
+	public static float apearCashTargetPer = 20f;
+
+	/// <summary>The zoom shown, in meters, for a scope zoom of 0, and the sight camera's field of view then.</summary>
+	public static float defaultZoomUIMeter = 100f;
+	public static float defaultZoomValue = 40f;
+	/// <summary>The meters a bullet drifts for each meter flown in a 1 m/s wind.</summary>
+	public static float windPowerAdjustValue = 0.01f;
 
 	/// <summary>
 	/// Loads an asset from Resources as the type of the file. With isCache the asset is kept, and later

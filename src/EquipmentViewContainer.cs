@@ -343,7 +343,7 @@ public class EquipmentViewContainer : MonoBehaviour {
 					rifleBuyButton.transform.FindChild("ItemValueLabel/Icon").GetComponent<UISprite>().spriteName = "cash";
 					buyItemGold = 0;
 					buyItemCash = selectedRifle.dia;
-					rifleBuyButton.isEnabled = true;
+					rifleBuyButton.isEnabled = selectedRifle.limitLevel <= Common.mainUserInfo.level;
 				}
 				else
 				{
@@ -351,7 +351,7 @@ public class EquipmentViewContainer : MonoBehaviour {
 					rifleBuyButton.transform.FindChild("ItemValueLabel/Icon").GetComponent<UISprite>().spriteName = "coin";
 					buyItemGold = selectedRifle.gold;
 					buyItemCash = 0;
-					rifleBuyButton.isEnabled = true;
+					rifleBuyButton.isEnabled = selectedRifle.limitLevel <= Common.mainUserInfo.level;
 				}
 			}
 
@@ -535,7 +535,7 @@ public class EquipmentViewContainer : MonoBehaviour {
 				defaultBuyButton.transform.FindChild("ItemValueLabel/Icon").GetComponent<UISprite>().spriteName = "cash";
 				buyItemGold = 0;
 				buyItemCash = itemData.dia;
-				defaultBuyButton.isEnabled = true;
+				defaultBuyButton.isEnabled = itemData.limitLevel <= Common.mainUserInfo.level;
 			}
 			else
 			{
@@ -543,7 +543,7 @@ public class EquipmentViewContainer : MonoBehaviour {
 				defaultBuyButton.transform.FindChild("ItemValueLabel/Icon").GetComponent<UISprite>().spriteName = "coin";
 				buyItemGold = itemData.gold;
 				buyItemCash = 0;
-				defaultBuyButton.isEnabled = true;
+				defaultBuyButton.isEnabled = itemData.limitLevel <= Common.mainUserInfo.level;
 			}
 		}
 
@@ -743,10 +743,10 @@ public class EquipmentViewContainer : MonoBehaviour {
 	}
 	
 	public void OnBuyItem(){
-		// Purchases are refused in every mode from Multi_PvP through Multi_Web, a range that
+		// Purchases are refused in every mode from Multi_1 through Multi_5, a range that
 		// depends on the enum order.
-		if(GameManager.Instance.gamePlayMode >= GameMode.Multi_PvP 
-		   && GameManager.Instance.gamePlayMode <= GameMode.Multi_Web) {
+		if(GameManager.Instance.gamePlayMode >= GamePlayMode.Multi_1 
+		   && GameManager.Instance.gamePlayMode <= GamePlayMode.Multi_5) {
 			PopupDialogController.Create(StringDatabase.GetString("UI_DialogTitleMessage"),
 			                             StringDatabase.GetString("UI_MultiplayingItemCanNotBuyDesc"),
 			                             PopupType.MB_OK,

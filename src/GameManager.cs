@@ -8,6 +8,9 @@ public class GameManager : SA.Common.Pattern.Singleton<GameManager> {
 	public LanguageType defalutLanguage = LanguageType.English;
 	/// <summary>Games played since the last interstitial.</summary>
 	public int showedInterstitialAdCount;
+	/// <summary>The gold a multiplayer game costs to enter, and the gold its win gives; set in the lobby.</summary>
+	public int multiStartNeedPrice;
+	public int multiWinPrice;
 
 	public bool isBillingInitialize;
 	/// <summary>Set while a store purchase is under way, when the app may be paused.</summary>

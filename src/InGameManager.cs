@@ -137,6 +137,7 @@ public class InGameManager : MonoBehaviour
 
 	void Awake()
 	{
+		Common.InGmaeManager = this;
 		if (PlatformToolsManager.Instance.isiPhoneXDevice) {
 			uiRoot.fitWidth = true;
 			uiRoot.fitHeight = false;
@@ -2305,7 +2306,7 @@ public class InGameManager : MonoBehaviour
 			
 			foreach (Transform targetObject in rootTrans)
 			{
-				if (targetObject.name.Contains ("MeterSign") || targetObject.name.Contains ("MeterSign (1)"))
+				if (targetObject.name.Contains ("End Wall"))
 				{
 					continue;
 				}

@@ -26,10 +26,15 @@ public abstract class GameTest : IDisposable
 		Assert.Empty(EngineLoop.errors);
 	}
 
-	/// <summary>The text of the dialog that is open.</summary>
+	/// <summary>The dialog that is open.</summary>
+	protected static PopupDialogController Dialog()
+	{
+		return UnityEngine.Object.FindObjectOfType<PopupDialogController>();
+	}
+
 	protected static string DialogText()
 	{
-		return UnityEngine.Object.FindObjectOfType<PopupDialogController>().descLabel.text;
+		return Dialog().descLabel.text;
 	}
 
 	/// <summary>What the action prints.</summary>

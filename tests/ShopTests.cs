@@ -63,7 +63,7 @@ public class ShopTests : GameTest
 		Assert.Equal("1,100", lobby.goldLabel.text);
 		Assert.Equal("1,100", shop.goldLabel.text);
 
-		Object.FindObjectOfType<PopupDialogController>().OnOK();
+		Dialog().OnOK();
 		UM_GameServiceManager.Instance.Connect();
 		Buy(shop, "0");
 		Assert.Equal(2200, (int)Common.mainUserInfo.gold);
@@ -81,7 +81,7 @@ public class ShopTests : GameTest
 		Assert.Equal(0, (int)Common.mainUserInfo.cash);
 		Assert.False(GameManager.Instance.isPurchasing);
 
-		Object.FindObjectOfType<PopupDialogController>().OnOK();
+		Dialog().OnOK();
 		BillingStore.nextPurchaseResult = PurchaseResult.Cancelled;
 		Buy(shop, "2");
 		Assert.Equal("The purchase was cancelled.", DialogText());

@@ -1,0 +1,5 @@
+public enum StageEndState {
+	NotYet,
+	Success,
+	Fail
+}

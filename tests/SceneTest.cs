@@ -1,0 +1,34 @@
+using UnityEngine;
+
+/// <summary>
+/// A test that plays the game scene as the program starts it, with the profile the test set up.
+/// </summary>
+public abstract class SceneTest : GameTest
+{
+	protected InGameManager game;
+
+	protected void Play(GamePlayMode mode, int index = 0)
+	{
+		Common.mainUserInfo.SaveData();
+		GameDataBase.GetInstance().Initialize();
+		Program.Start(mode, index);
+		game = Common.InGmaeManager;
+	}
+
+	/// <summary>Waits for the player in control, aims at a point of that ring (0 for a miss) and fires.</summary>
+	protected void Shoot(int score, float side = 0f)
+	{
+		for (int i = 0; i < 600 && !game.mainPlayer.isPlayerControl && !game.rivalPlayer.isPlayerControl; i++)
+			EngineLoop.Frame();
+		PlayerManager player = game.mainPlayer.isPlayerControl ? game.mainPlayer : game.rivalPlayer;
+		float radius = 0 == score ? 2f : StageControllerBase.RingRadius(score) - 0.025f;
+		Vector3 point = game.stageController.targetBoard.position + new Vector3(Mathf.Cos(side), Mathf.Sin(side), 0f) * radius;
+		Vector3 aim = BulletController.AimAt(player.userInfo, player.transform.position, point, game.windVector);
+		Vector3 now = player.transform.localRotation.eulerAngles;
+		Program.Tap("InGameControllerContainer/fireButton OnPress true");
+		Program.Tap(string.Format(System.Globalization.CultureInfo.InvariantCulture, "InGameControllerContainer/contButton OnDrag {0},{1}",
+			(aim.y - now.y) / PlayerManager.AimSpeed, (now.x - aim.x) / PlayerManager.AimSpeed));
+		Program.Tap("InGameControllerContainer/fireButton OnPress false");
+		EngineLoop.Run(2.6f);
+	}
+}
