@@ -87,8 +87,9 @@ public static class Program
 	}
 
 	/// <summary>
-	/// The lobby's start button: the mode and what it plays (the computer rival for a multiplayer mode, as
-	/// no network room exists here, and the second local player for an offline battle), then its map scene.
+	/// The lobby's start button: the mode and what it plays (the computer rival for a multiplayer mode when
+	/// no network room was joined, as none can be here, and the second local player for an offline battle),
+	/// then its map scene.
 	/// </summary>
 	public static void StartGame(GamePlayMode mode, int index)
 	{
@@ -103,7 +104,7 @@ public static class Program
 
 		if (GamePlayMode.Multi_1 <= mode && mode <= GamePlayMode.Multi_5)
 		{
-			MultiAIManager.Instance.isMultiAIStart = true;
+			MultiAIManager.Instance.isMultiAIStart = !NetworkManager.Instance.isConnected;
 			GameManager.Instance.multiStartNeedPrice = 100 * (mode - GamePlayMode.Multi_1 + 1);
 			GameManager.Instance.multiWinPrice = 2 * GameManager.Instance.multiStartNeedPrice;
 		}

@@ -15,12 +15,15 @@ public abstract class SceneTest : GameTest
 		game = Common.InGmaeManager;
 	}
 
-	/// <summary>Waits for the player in control, aims at a point of that ring (0 for a miss) and fires.</summary>
-	protected void Shoot(int score, float side = 0f)
+	/// <summary>
+	/// Waits for the player in control (or for that player), aims at a point of that ring (0 for a miss) and
+	/// fires with the controls.
+	/// </summary>
+	protected void Shoot(int score, PlayerManager shooter = null, float side = 0f)
 	{
-		for (int i = 0; i < 600 && !game.mainPlayer.isPlayerControl && !game.rivalPlayer.isPlayerControl; i++)
+		for (int i = 0; i < 1200 && !(null == shooter ? game.mainPlayer.isPlayerControl || game.rivalPlayer.isPlayerControl : shooter.isPlayerControl); i++)
 			EngineLoop.Frame();
-		PlayerManager player = game.mainPlayer.isPlayerControl ? game.mainPlayer : game.rivalPlayer;
+		PlayerManager player = shooter ?? (game.mainPlayer.isPlayerControl ? game.mainPlayer : game.rivalPlayer);
 		float radius = 0 == score ? 2f : StageControllerBase.RingRadius(score) - 0.025f;
 		Vector3 point = game.stageController.targetBoard.position + new Vector3(Mathf.Cos(side), Mathf.Sin(side), 0f) * radius;
 		Vector3 aim = BulletController.AimAt(player.userInfo, player.transform.position, point, game.windVector);
