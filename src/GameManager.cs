@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The game's persistent state: made on first use and kept across scenes. Making it starts the ad system.
 /// </summary>

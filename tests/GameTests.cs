@@ -156,21 +156,28 @@ public class StageRuleTests : SceneTest
 		Assert.True(null == game);
 		Assert.Equal("1_Lobby", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		Assert.NotNull(Object.FindObjectOfType<MainLobbyController>());
+		Assert.StartsWith("cross_banner_icon_", Object.FindObjectOfType<CrossMainBannerController>().icon.spriteName);
 	}
 
 	[Fact]
-	public void NoWindItemCalmsTheWindForTheTurnAndIsOfferedForSaleWhenNoneIsLeft()
+	public void WindCarriesTheShotUnlessTheNoWindItemCalmsItAndTheItemIsOfferedForSaleWhenNoneIsLeft()
 	{
 		Common.mainUserInfo.noWindItemCount = 1;
 		Play(GamePlayMode.Single_Stage);
-		EngineLoop.Run(3f);
+		WaitForControl();
+		Assert.True(game.windVector.magnitude > 1f);
+		ShootAt(game.stageController.targetBoard.position, null, false);
+		Assert.InRange(game.stageController.currentScore, 0, 9);
+
+		WaitForControl();
 		game.OnUseNoWindItem();
 		Assert.Equal(Vector3.zero, game.windVector);
 		Assert.Equal(0, (int)Common.mainUserInfo.noWindItemCount);
 		Assert.Equal("0", game.disableWindUseItemButton.transform.Find("Value").GetComponent<UILabel>().text);
 		Assert.False(game.disableWindUseItemButton.GetComponent<UIButton>().isEnabled);
-		Shoot(10);
-		Assert.NotEqual(Vector3.zero, game.windVector);
+		int before = game.stageController.currentScore;
+		ShootAt(game.stageController.targetBoard.position, null, false);
+		Assert.Equal(before + 12, game.stageController.currentScore);
 
 		game.OnUseNoWindItem();
 		Assert.Equal("You have no no-wind items left. Buy some?", DialogText());
@@ -180,6 +187,47 @@ public class StageRuleTests : SceneTest
 		Assert.Equal(Assets.Scripts.UI.MainMenuTab.HelpItem, equipment.currentMainTab);
 		equipment.OnClose();
 		Assert.True(game.mainPlayer.isPlayerControl);
+	}
+
+	[Fact]
+	public void ScopeTimeRunsDownWithAWarningAndTheScopeDropsWhenItRunsOut()
+	{
+		Play(GamePlayMode.Single_Stage);
+		WaitForControl();
+		Program.Tap("InGameControllerContainer/fireButton OnPress true");
+		EngineLoop.Run(2f);
+		Assert.Equal(0.6f, game.remainScopeTimeGameZoomUI.fillAmount, 1);
+		Assert.False(game.warringAlertUI.gameObject.activeSelf);
+		EngineLoop.Run(1.5f);
+		Assert.True(game.warringAlertUI.gameObject.activeSelf);
+		EngineLoop.Run(1.6f);
+		Assert.False(game.remainScopeTimeGameZoomUI.gameObject.activeSelf);
+		Program.Tap("InGameControllerContainer/fireButton OnPress false");
+		Assert.Equal(3, game.mainPlayer.equipGunController.remainBulletCount);
+	}
+
+	[Fact]
+	public void BonusTargetThatAppearsIsHitFirstWhenTheShotPassesThroughIt()
+	{
+		Common.apearBonusTargetPer = 100f;
+		Common.apearCashTargetPer = 0f;
+		try
+		{
+			Play(GamePlayMode.Single_Stage);
+			Shoot(10);
+			WaitForControl();
+			Transform bonus = game.stageController.transform.Find("ParachuteBoxCoinTarget(Clone)");
+			Assert.True(bonus.position.z < game.stageController.targetBoard.position.z);
+			ShootAt(bonus.position);
+			Assert.Equal(100, (int)Common.mainUserInfo.gold);
+			Assert.Equal(10, game.stageController.currentScore);
+			Assert.True(null == bonus);
+		}
+		finally
+		{
+			Common.apearBonusTargetPer = 30f;
+			Common.apearCashTargetPer = 20f;
+		}
 	}
 
 	[Fact]

@@ -19,14 +19,24 @@ public abstract class SceneTest : GameTest
 	/// Waits for the player in control (or for that player), aims at a point of that ring (0 for a miss) and
 	/// fires with the controls.
 	/// </summary>
-	protected void Shoot(int score, PlayerManager shooter = null, float side = 0f)
+	protected void Shoot(int score, PlayerManager shooter = null)
+	{
+		WaitForControl(shooter);
+		float radius = 0 == score ? 2f : StageControllerBase.RingRadius(score) - 0.025f;
+		ShootAt(game.stageController.targetBoard.position + new Vector3(radius, 0f, 0f), shooter);
+	}
+
+	protected void WaitForControl(PlayerManager shooter = null)
 	{
 		for (int i = 0; i < 1200 && !(null == shooter ? game.mainPlayer.isPlayerControl || game.rivalPlayer.isPlayerControl : shooter.isPlayerControl); i++)
 			EngineLoop.Frame();
+	}
+
+	/// <summary>Aims the player in control at the point, allowing for the wind (or not), and fires.</summary>
+	protected void ShootAt(Vector3 point, PlayerManager shooter = null, bool isAllowingForWind = true)
+	{
 		PlayerManager player = shooter ?? (game.mainPlayer.isPlayerControl ? game.mainPlayer : game.rivalPlayer);
-		float radius = 0 == score ? 2f : StageControllerBase.RingRadius(score) - 0.025f;
-		Vector3 point = game.stageController.targetBoard.position + new Vector3(Mathf.Cos(side), Mathf.Sin(side), 0f) * radius;
-		Vector3 aim = BulletController.AimAt(player.userInfo, player.transform.position, point, game.windVector);
+		Vector3 aim = BulletController.AimAt(player.userInfo, player.transform.position, point, isAllowingForWind ? game.windVector : Vector3.zero);
 		Vector3 now = player.transform.localRotation.eulerAngles;
 		Program.Tap("InGameControllerContainer/fireButton OnPress true");
 		Program.Tap(string.Format(System.Globalization.CultureInfo.InvariantCulture, "InGameControllerContainer/contButton OnDrag {0},{1}",

@@ -71,7 +71,9 @@ namespace GoogleMobileAds.Api
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 		public event EventHandler<EventArgs> OnAdOpening;
 		public event EventHandler<EventArgs> OnAdClosed;
+#pragma warning disable CS0067 // Raised on a device when the player leaves the app through the ad; never here.
 		public event EventHandler<EventArgs> OnAdLeavingApplication;
+#pragma warning restore CS0067
 
 		public void LoadAd(AdRequest request)
 		{

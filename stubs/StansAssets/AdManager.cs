@@ -5,7 +5,9 @@ using UnityEngine;
 
 public static class UM_AdManager
 {
+#pragma warning disable CS0067 // Raised by the plug-in's own banners, which the game does not show.
 	public static event Action OnBannerFailedToLoad;
+#pragma warning restore CS0067
 }
 
 public static class ISN_Logger

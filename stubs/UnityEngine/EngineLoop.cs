@@ -59,10 +59,10 @@ namespace UnityEngine
 				Frame();
 		}
 
-		/// <summary>Forgets every object, coroutine and setting, as a new start of the player would.</summary>
+		/// <summary>Forgets every scene object, coroutine and setting, as a new start of the player would.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in objects)
+			foreach (GameObject go in objects.FindAll(go => !go.isAsset))
 			{
 				go.destroyed = true;
 				foreach (Component component in go.components)
