@@ -43,7 +43,8 @@ public class BulletController : MonoBehaviour {
 	{
 		transform.position = from;
 		Transform hitTarget = null;
-		float hitDistance = MaxDistance;
+		float hitDistance = MaxDistance, hitOffset = 0f;
+		bool isBonusHit = false;
 		foreach (Transform target in Common.AttachTargetObject.transform) {
 			bool isBonus = LayerMask.NameToLayer("BonusGold") == target.gameObject.layer || LayerMask.NameToLayer("BonusCash") == target.gameObject.layer;
 			if ((!isBonus && target != Common.InGmaeManager.stageController.targetBoard) || 0f >= step.z) {
@@ -55,37 +56,40 @@ public class BulletController : MonoBehaviour {
 			if (0f < distance && distance < hitDistance && offset <= (isBonus ? BonusTargetRadius : StageControllerBase.RingRadius(1))) {
 				hitDistance = distance;
 				hitTarget = target;
+				hitOffset = offset;
+				isBonusHit = isBonus;
 			}
 		}
 		lastHitPosition = hittedPosition = from + step * hitDistance;
-		StartCoroutine(Flight(from, step, speed, hitDistance, hitTarget));
+
+		int addScore = 0;
+		int addScoreBonus = 0;
+		if (isBonusHit) {
+			beforeHitObject = hitTarget.gameObject;
+			addScoreBonus = (LayerMask.NameToLayer("BonusCash") == hitTarget.gameObject.layer) ? BonusCash : BonusGold;
+		} else if (null != hitTarget) {
+			// The smallest ring the hit is in.
+			float ringRadius = float.MaxValue;
+			foreach (Transform ring in hitTarget) {
+				if (hitOffset <= ring.localScale.x / 2f && ring.localScale.x / 2f < ringRadius) {
+					ringRadius = ring.localScale.x / 2f;
+					beforeHitObject = ring.gameObject;
+					addScore = int.Parse(ring.name);
+				}
+			}
+		}
+		StartCoroutine(Flight(from, step, speed, hitDistance, addScore, addScoreBonus));
 	}
 
-	private IEnumerator Flight(Vector3 from, Vector3 step, float speed, float hitDistance, Transform hitTarget)
+	private IEnumerator Flight(Vector3 from, Vector3 step, float speed, float hitDistance, int addScore, int addScoreBonus)
 	{
 		for (float flown = 0f; flown < hitDistance; flown += speed * Time.deltaTime) {
 			transform.position = from + step * flown;
 			yield return null;
 		}
 		transform.position = hittedPosition;
-
-		int addScore = 0;
-		int addScoreBonus = 0;
-		if (null != hitTarget && hitTarget == Common.InGmaeManager.stageController.targetBoard) {
-			// The smallest ring the hit is in.
-			float offset = new Vector2(hittedPosition.x - hitTarget.position.x, hittedPosition.y - hitTarget.position.y).magnitude;
-			float ringRadius = float.MaxValue;
-			foreach (Transform ring in hitTarget) {
-				if (offset <= ring.localScale.x / 2f && ring.localScale.x / 2f < ringRadius) {
-					ringRadius = ring.localScale.x / 2f;
-					beforeHitObject = ring.gameObject;
-					addScore = int.Parse(ring.name);
-				}
-			}
-		} else if (null != hitTarget) {
-			beforeHitObject = hitTarget.gameObject;
-			addScoreBonus = (LayerMask.NameToLayer("BonusCash") == hitTarget.gameObject.layer) ? BonusCash : BonusGold;
-			Destroy(hitTarget.gameObject);
+		if (0 < addScoreBonus) {
+			Destroy(beforeHitObject);
 		}
 		Common.InGmaeManager.ReachedBullet(addScore, gameObject, addScoreBonus);
 	}
