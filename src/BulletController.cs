@@ -14,6 +14,7 @@ public class BulletController : MonoBehaviour {
 
 	public Vector3 lastHitPosition;
 	public Vector3 hittedPosition;
+	[System.NonSerialized]
 	public GameObject beforeHitObject;
 
 	/// <summary>

@@ -85,19 +85,22 @@ public class ModeTests : SceneTest
 		Assert.Equal("1_Lobby", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 	}
 
-	[Fact]
-	public void LevelSetsGoToAShootOffThatTheShotNearerTheCentreWins()
+	[Theory]
+	[InlineData(12, "0.75m", "2.24m", true)]
+	[InlineData(0, "MISS", "5.24m", false)]
+	public void LevelSetsGoToAShootOffThatTheShotNearerTheCentreWins(int shootOffScore, string shown, string rivalShown, bool isMyWin)
 	{
 		Play(GamePlayMode.Multi_1);
 		foreach (int score in new[] { 12, 12, 1, 1, 10, 10 })
 			Shoot(score, game.mainPlayer);
-		Shoot(12, game.mainPlayer);
-		EngineLoop.Run(10f);
+		string printed = Printed(() => Shoot(shootOffScore, game.mainPlayer));
+		EngineLoop.Run(12f);
 		Assert.Equal(new[] { 0, 1, 2 }, NetworkManager.Instance.turnWinInfo);
 		Assert.True(NetworkManager.Instance.isDeathMatch);
-		Assert.Equal("0.75m", game.multiTunbaseInfoTop.playerInfos[0].shootOffLabel.text);
-		Assert.Equal("2.24m", game.multiTunbaseInfoTop.playerInfos[1].shootOffLabel.text);
-		Assert.True(NetworkManager.Instance.isMyWin);
+		Assert.Equal(0 == shootOffScore, printed.Contains("voice_missshot"));
+		Assert.Equal(shown, game.multiTunbaseInfoTop.playerInfos[0].shootOffLabel.text);
+		Assert.Equal(rivalShown, game.multiTunbaseInfoTop.playerInfos[1].shootOffLabel.text);
+		Assert.Equal(isMyWin, NetworkManager.Instance.isMyWin);
 		Assert.True(game.multiResultContainer.GetComponent<MultiResultController>().CloseButton.activeSelf);
 	}
 

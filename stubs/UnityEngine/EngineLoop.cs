@@ -171,11 +171,14 @@ namespace UnityEngine
 		/// child named after the field holding that component, or 8 children named 0..7 under a child named
 		/// after an empty array field. Only engine and NGUI types are filled; the game's own are wired by
 		/// whoever builds the object. Null public strings become "", as Unity's serializer makes them.
+		/// Fields marked [NonSerialized] are left alone, as Unity's serializer leaves them.
 		/// </summary>
 		internal static void FillSceneReferences(Component component)
 		{
 			foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
 			{
+				if (field.IsNotSerialized)
+					continue;
 				Type type = field.FieldType;
 				object value = field.GetValue(component);
 				if (typeof(string) == type && null == value)
