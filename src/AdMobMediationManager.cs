@@ -178,7 +178,7 @@ public class AdMobMediationManager : MonoBehaviour
 
     /// <summary>
     /// Also destroys the second-source interstitial, so a banner teardown discards any loaded ad
-    /// from that source.
+    /// from that source and lets a new one load.
     /// </summary>
     public void DestroyBanner()
     {
@@ -189,7 +189,11 @@ public class AdMobMediationManager : MonoBehaviour
         if (_MiddleBannerView != null)
             _MiddleBannerView.Destroy();
         if (_Interstitial != null)
+        {
+            if (_Interstitial.IsLoaded())
+                isLoadedInterstitial = false;
             _Interstitial.Destroy();
+        }
         Debug.Log("Destroy Banner.");
     }
 
@@ -211,6 +215,8 @@ public class AdMobMediationManager : MonoBehaviour
         isLoadedInterstitial = false;
         isInterstitialLoading = true;
 
+        if (_Interstitial_Adx != null)
+            _Interstitial_Adx.Destroy();
         _Interstitial_Adx = null;
         _Interstitial_Adx = new InterstitialAd(_strAdInterstitialUnitID_Adx);
 
@@ -256,7 +262,7 @@ public class AdMobMediationManager : MonoBehaviour
         // Any of these conditions skips the ad. The close path is then called directly rather than
         // through the ad's OnAdClosed event, and the isPlayInterstitial guard there keeps it from
         // running twice.
-        if (!isLoadedInterstitial || (Application.internetReachability == NetworkReachability.NotReachable) || (!_Interstitial_Adx.IsLoaded()))
+        if (!isLoadedInterstitial || (Application.internetReachability == NetworkReachability.NotReachable) || (null == _Interstitial_Adx) || (!_Interstitial_Adx.IsLoaded()))
         {
             OnCloseInterstitialAdx();
         }
@@ -328,6 +334,8 @@ public class AdMobMediationManager : MonoBehaviour
         isLoadedInterstitial = false;
         isInterstitialLoading = true;
 
+        if (_Interstitial != null)
+            _Interstitial.Destroy();
         _Interstitial = null;
         _Interstitial = new InterstitialAd(_strAdInterstitialUnitID);
 
@@ -368,7 +376,7 @@ public class AdMobMediationManager : MonoBehaviour
         if (IsPlayingSFX)
             SoundManager.Instance.SetEnableSFX(false);
 
-        if (!isLoadedInterstitial || (Application.internetReachability == NetworkReachability.NotReachable) || (!_Interstitial.IsLoaded()))
+        if (!isLoadedInterstitial || (Application.internetReachability == NetworkReachability.NotReachable) || (null == _Interstitial) || (!_Interstitial.IsLoaded()))
         {
             OnCloseInterstitial();
         }
@@ -481,10 +489,10 @@ public class AdMobMediationManager : MonoBehaviour
     /// </summary>
     public IEnumerator StartShowAd()
     {
+        timer = 0.0f;
         while (!_RewardBasedVideo.IsLoaded())
         {
-            // timer is a field. It is reset only in Initialize and on timeout, so a wait that ends
-            // because the video loaded leaves time counted toward the next wait.
+            // timer is a field, reset when each wait starts and on timeout.
             timer += Time.deltaTime;
 
             if (timer > waitingTime)

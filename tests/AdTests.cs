@@ -89,6 +89,11 @@ public class AdTests : GameTest
 		EngineLoop.Run(0.6f);
 		Assert.Equal(1, closes);
 		Assert.True(AdMobMediationManager.Instance._Interstitial_Adx.IsLoaded());
+
+		// Only the exchange ad is loaded: the second source's show closes at once.
+		AdMobMediationManager.Instance.ShowInterstitial(() => closes++);
+		EngineLoop.Run(0.6f);
+		Assert.Equal(2, closes);
 	}
 
 	[Fact]
@@ -105,5 +110,17 @@ public class AdTests : GameTest
 		Assert.Null(ads._Interstitial_Adx);
 		Assert.True(ads._Interstitial.IsLoaded());
 		Assert.True(ads.isLoadedInterstitial);
+
+		// Only the second source's ad is loaded: the exchange show closes at once.
+		ads.ShowInterstitialAdx(() => closes++);
+		AdNetwork.nextRequestFailure = "No fill";
+		EngineLoop.Run(0.6f);
+		Assert.Equal(1, closes);
+		Assert.True(ads._Interstitial.IsLoaded());
+
+		// A game scene's start destroys the banners, and that ad with them, then loads the next.
+		ads.DestroyBanner();
+		ads.LoadInterstitialAdx();
+		Assert.True(ads._Interstitial_Adx.IsLoaded());
 	}
 }
