@@ -471,7 +471,7 @@ public class GameDataBase {
 	 */
 	public MenuLimitedData GetMenuLimitedData(GamePlayMode gamePlayMode)
 	{
-		MenuLimitedData data = menuLimitedDatase[(int)gamePlayMode];
+		MenuLimitedData data = menuLimitedDatase.ContainsKey((int)gamePlayMode) ? menuLimitedDatase[(int)gamePlayMode] : null;
 		if (data == null)
 		{
 			Debug.Log("Not found helpItem data. : " + (int)gamePlayMode);

@@ -46,6 +46,7 @@ public class GameDataBaseTests : GameTest
 		MenuLimitedData menu = data.GetMenuLimitedData(GamePlayMode.Multi_1);
 		Assert.Equal(3, menu.level);
 		Assert.Equal("Multiplayer is open.", menu.message);
+		Assert.Null(data.GetMenuLimitedData(GamePlayMode.Single_Stage));
 		Assert.Equal("ARCHERY BIG MATCH", data.GetCrossMainBannerData(CrossMainBannerType.Archery).titleName_1);
 		Assert.Null(data.GetCrossMainBannerData(CrossMainBannerType.DDiDiDDong));
 	}
