@@ -616,7 +616,8 @@ public class EquipmentViewContainer : MonoBehaviour {
 	
 	/// <summary>
 	/// This rebuilds the icon list for the current tab and sub tab, then selects the first inserted
-	/// icon, or the equipped one if it is listed.
+	/// icon, or the equipped one if it is listed. With none listed, nothing is selected and the buy
+	/// and use buttons are hidden.
 	/// </summary>
 	public void ResetMenu() {
 		switch (currentMainTab) {
@@ -690,8 +691,18 @@ public class EquipmentViewContainer : MonoBehaviour {
 
 		itemIconGrid.repositionNow = true;
 		itemIconScrollView.ResetPosition ();
-		// This relies on at least one icon having been inserted. An empty filter leaves
-		// subTabShowFirstItemObject pointing at the previous list's icon.
+		// An empty filter (such as Owned with nothing owned) leaves subTabShowFirstItemObject
+		// pointing at the previous list's icon, so nothing is selected then.
+		if (0 == subTabShowFirstItemCount) {
+			nowSelectedItem = null;
+			defaultUseButton.gameObject.SetActive(false);
+			defaultBuyButton.gameObject.SetActive(false);
+			autoRepairButton.gameObject.SetActive(false);
+			repairButton.gameObject.SetActive(false);
+			rifleUseButton.gameObject.SetActive(false);
+			rifleBuyButton.gameObject.SetActive(false);
+			return;
+		}
 		OnSelectedItem (subTabShowFirstItemObject);
 	}
 	
@@ -979,7 +990,7 @@ public class EquipmentViewContainer : MonoBehaviour {
 		
 		selectedItem.transform.FindChild("SelectedLine").gameObject.SetActive(true);
 
-		if (nowSelectedItem == selectedItem && !isBuyItem) {
+		if (nowSelectedItem == selectedItem && !isBuyItem && selectedItem.GetComponent<HelpItemContainer>().helpItemData.limitLevel <= Common.mainUserInfo.level) {
 		OnBuyItem();
 		} else {
 			isBuyItem = false;
@@ -994,6 +1005,7 @@ public class EquipmentViewContainer : MonoBehaviour {
 		
 		// prefName is parsed as a HelpItemType, so it must match an enum name exactly. Only the
 		// wind and zoom items show a remaining count.
+		HelpItemRemainCountLabel.gameObject.SetActive(true);
 		switch (EnumUtil<HelpItemType>.Parse((string)helpItemContainer.helpItemData.prefName)) {
 			case HelpItemType.DiableWind:
 			{

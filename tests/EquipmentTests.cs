@@ -59,6 +59,9 @@ public class EquipmentTests : SceneTest
 		Assert.True(equipment.nowSelectedItem.GetComponent<ItemIconContainer>().equipMark.activeSelf);
 		Tab(2, 0);
 		Assert.Equal(new[] { "1" }, Icons());
+		Tab(1, 2);
+		Assert.Empty(Icons());
+		Assert.False(equipment.defaultBuyButton.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -203,6 +206,13 @@ public class EquipmentTests : SceneTest
 		Dialog().OnOK();
 		Assert.Equal(100, (int)Common.mainUserInfo.gold);
 		Assert.Equal("5", equipment.HelpItemRemainCountLabel.text);
+		Dialog().OnOK();
+
+		// The zoom item is for level 2: a second tap does not buy it.
+		GameObject zoom = equipment.helpItemGrid.transform.Find("1").gameObject;
+		equipment.OnSelectedHelpItem(zoom);
+		equipment.OnSelectedHelpItem(zoom);
+		Assert.Null(Dialog());
 	}
 
 	[Fact]
