@@ -331,10 +331,10 @@ public class InGameManager : MonoBehaviour
 	void OnDestroy()
 	{
 		// Resource Release.
-		Common.ResourceUnload("Prefabs/Bullet/" + GameDataBase.GetInstance().GetRifleData((int)Common.mainUserInfo.currentRiffleIndex).prefName);
-		Common.ResourceUnload("Prefabs/Bullet/" + GameDataBase.GetInstance().GetRifleData((int)Common.mainUserInfo.currentScopeIndex).prefName);
+		Common.ResourceUnload("Prefabs/Rifle/" + GameDataBase.GetInstance().GetRifleData((int)Common.mainUserInfo.currentRiffleIndex).prefName);
+		Common.ResourceUnload("Prefabs/Scope/" + GameDataBase.GetInstance().GetScopeData((int)Common.mainUserInfo.currentScopeIndex).prefName);
 		Common.ResourceUnload("Prefabs/Bullet/" + GameDataBase.GetInstance().GetBulletData((int)Common.mainUserInfo.currentBulletIndex).prefName);
-		Common.ResourceUnload("Prefabs/Bullet/" + GameDataBase.GetInstance().GetRifleData((int)Common.mainUserInfo.currentArmIndex).prefName);
+		Common.ResourceUnload("Prefabs/Arm/" + GameDataBase.GetInstance().GetArmData((int)Common.mainUserInfo.currentArmIndex).prefName);
 
 		if(null != stageController)
 		{
@@ -631,6 +631,8 @@ public class InGameManager : MonoBehaviour
             }
             yield return null;
         }
+        // The scene change destroys this manager, and the new scene's manager starts the stage.
+        yield return asyncSceneOper;
 
 
         loadingTopPanel.SetActive(false);
@@ -896,7 +898,7 @@ public class InGameManager : MonoBehaviour
 
             IntializeDebugInfo();
 
-			if(GamePlayMode.Multi_1 <= GameManager.Instance.gamePlayMode && GameManager.Instance.gamePlayMode <= GamePlayMode.Multi_5 && !NetworkManager.Instance.isConnected && MultiAIManager.Instance.isMultiAIStart)
+			if(GamePlayMode.Multi_1 <= GameManager.Instance.gamePlayMode && GameManager.Instance.gamePlayMode <= GamePlayMode.Multi_5 && !NetworkManager.Instance.isConnected && MultiAIManager.Instance.isMultiAIStart && !isInitialize)
 			{
 				StartCoroutine(SetGameState(InGameFlowState.Start));
 			}
@@ -1640,7 +1642,7 @@ public class InGameManager : MonoBehaviour
 
 				while (isGetRewradEXP)
 				{
-					float timer = 20f * ((int)Common.nowStageData.rewardExp / 10);
+					float timer = 20f * ((int)Common.nowStageData.rewardExp / 10f);
 
 					beforeExp += (Time.deltaTime * timer);
 					currentRewardEXP += (Time.deltaTime * timer);
@@ -1805,7 +1807,7 @@ public class InGameManager : MonoBehaviour
         if (NetworkManager.Instance.isDeathMatch)
         {
             GameObject beforeHitObject = bulletController.GetComponent<BulletController>().beforeHitObject;
-            if (0 < addScore || null != beforeHitObject)
+            if (0 < addScore && null != beforeHitObject)
             {
                 float distance = Vector3.Distance(beforeHitObject.transform.parent.FindChild("12").transform.position,
                     bulletController.GetComponent<BulletController>().hittedPosition) * 30;

@@ -58,8 +58,8 @@ public class ModeTests : SceneTest
 	public void MultiplayerAgainstTheComputerTakesTheFeeAlternatesTurnsAndTwoSetsWinThePrize()
 	{
 		Common.mainUserInfo.gold = 500;
-		Play(GamePlayMode.Multi_1);
-		EngineLoop.Run(1f);
+		string printed = Printed(() => { Play(GamePlayMode.Multi_1); EngineLoop.Run(1f); });
+		Assert.Equal(printed.IndexOf("LoadingComplete"), printed.LastIndexOf("LoadingComplete"));
 		Assert.Equal(400, (int)Common.mainUserInfo.gold);
 		Shoot(12, game.mainPlayer);
 		Assert.False(NetworkManager.Instance.isMyTurn);
@@ -86,8 +86,8 @@ public class ModeTests : SceneTest
 	}
 
 	[Theory]
-	[InlineData(12, "0.75m", "2.24m", true)]
-	[InlineData(0, "MISS", "5.24m", false)]
+	[InlineData(12, "0.75m", "2.25m", true)]
+	[InlineData(0, "MISS", "2.25m", false)]
 	public void LevelSetsGoToAShootOffThatTheShotNearerTheCentreWins(int shootOffScore, string shown, string rivalShown, bool isMyWin)
 	{
 		Play(GamePlayMode.Multi_1);

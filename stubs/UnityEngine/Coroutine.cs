@@ -1,6 +1,7 @@
 // Stand-ins for Unity's coroutine handle and yield instructions. EngineLoop runs them: a coroutine runs to its
 // first yield at once, then resumes after the next frame's Update (null), once its scaled wait has passed
-// (WaitForSeconds), at the end of the frame (WaitForEndOfFrame), or when a nested one has finished.
+// (WaitForSeconds), at the end of the frame (WaitForEndOfFrame), or when a nested one or a scene load
+// (AsyncOperation) has finished.
 using System.Collections;
 
 namespace UnityEngine

@@ -330,6 +330,8 @@ namespace UnityEngine
 				return Time.time >= coroutine.resumeTime;
 			if (wait is Coroutine)
 				return ((Coroutine)wait).done;
+			if (wait is AsyncOperation)
+				return ((AsyncOperation)wait).isDone;
 			return true;
 		}
 
