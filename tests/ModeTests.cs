@@ -59,7 +59,7 @@ public class ModeTests : SceneTest
 	{
 		Common.mainUserInfo.gold = 500;
 		string printed = Printed(() => { Play(GamePlayMode.Multi_1); EngineLoop.Run(1f); });
-		Assert.Equal(printed.IndexOf("LoadingComplete"), printed.LastIndexOf("LoadingComplete"));
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(printed, "LoadingComplete"));
 		Assert.Equal(400, (int)Common.mainUserInfo.gold);
 		Shoot(12, game.mainPlayer);
 		Assert.False(NetworkManager.Instance.isMyTurn);
