@@ -48,7 +48,7 @@ public class BulletController : MonoBehaviour {
 		bool isBonusHit = false;
 		foreach (Transform target in Common.AttachTargetObject.transform) {
 			bool isBonus = LayerMask.NameToLayer("BonusGold") == target.gameObject.layer || LayerMask.NameToLayer("BonusCash") == target.gameObject.layer;
-			if ((!isBonus && target != Common.InGmaeManager.stageController.targetBoard) || 0f >= step.z) {
+			if ((!isBonus && target != Common.InGameManager.stageController.targetBoard) || 0f >= step.z) {
 				continue;
 			}
 			float distance = (target.position.z - from.z) / step.z;
@@ -92,6 +92,6 @@ public class BulletController : MonoBehaviour {
 		if (0 < addScoreBonus) {
 			Destroy(beforeHitObject);
 		}
-		Common.InGmaeManager.ReachedBullet(addScore, gameObject, addScoreBonus);
+		Common.InGameManager.ReachedBullet(addScore, gameObject, addScoreBonus);
 	}
 }

@@ -17,7 +17,7 @@ public static class Common {
 	public static SingleModeData singleModeData;
 
 	/// <summary>The game scene's manager, set when it wakes.</summary>
-	public static InGameManager InGmaeManager;
+	public static InGameManager InGameManager;
 	/// <summary>The stage's object, which popups shown where a target was hit are attached to.</summary>
 	public static GameObject AttachTargetObject;
 

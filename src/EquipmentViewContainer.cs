@@ -747,7 +747,7 @@ public class EquipmentViewContainer : MonoBehaviour {
 
 		// The in-game bullet counter is refreshed only while the in-game controller exists.
 		if(null != GameObject.Find("InGameControllerContainer") && currentMainTab == MainMenuTab.Bullet) {
-			Common.InGmaeManager.RefreshBulletRemainCount();
+			Common.InGameManager.RefreshBulletRemainCount();
 		}
 
 		ResetMenu ();
@@ -1088,10 +1088,10 @@ public class EquipmentViewContainer : MonoBehaviour {
 	public void SetLoding() {
 		if (MainLobbyController._instance != null) {
 			MainLobbyController._instance.SetLoading ();
-		} else if(Common.InGmaeManager.loadingTopPanel.activeInHierarchy) {
-			Common.InGmaeManager.loadingTopPanel.SetActive(false);
+		} else if(Common.InGameManager.loadingTopPanel.activeInHierarchy) {
+			Common.InGameManager.loadingTopPanel.SetActive(false);
 		} else {
-			Common.InGmaeManager.loadingTopPanel.SetActive(true);
+			Common.InGameManager.loadingTopPanel.SetActive(true);
 		}
 	}
 	

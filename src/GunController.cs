@@ -20,7 +20,7 @@ public class GunController : MonoBehaviour {
 		if (0 < bulletIndex && 0 >= --userInfo.bulletCount[bulletIndex]) {
 			userInfo.currentBulletIndex = 0;
 			if (userInfo == Common.mainUserInfo) {
-				Common.InGmaeManager.isChangeDefaltBullet = true;
+				Common.InGameManager.isChangeDefaltBullet = true;
 			}
 		}
 
@@ -29,7 +29,7 @@ public class GunController : MonoBehaviour {
 			userInfo.riffleDurability[(int)rifle.index] = Mathf.Max(0, userInfo.riffleDurability[(int)rifle.index] - rifle.useDurability);
 		}
 		if (userInfo == Common.mainUserInfo) {
-			Common.InGmaeManager.RefreshBulletRemainCount();
+			Common.InGameManager.RefreshBulletRemainCount();
 		}
 		SoundManager.Instance.PlaySFX(rifle.shotSoundName);
 

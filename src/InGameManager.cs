@@ -137,7 +137,7 @@ public class InGameManager : MonoBehaviour
 
 	void Awake()
 	{
-		Common.InGmaeManager = this;
+		Common.InGameManager = this;
 		if (PlatformToolsManager.Instance.isiPhoneXDevice) {
 			uiRoot.fitWidth = true;
 			uiRoot.fitHeight = false;
@@ -887,7 +887,7 @@ public class InGameManager : MonoBehaviour
 			}
 
 
-			Common.InGmaeManager.magzineInfoUI.ResetForwardTweener(true);
+			Common.InGameManager.magzineInfoUI.ResetForwardTweener(true);
 			mainPlayer.isPlayerControl = false;
 			remainTimeLabel.text = stageController.remainTime.ToString("00.00");
 
@@ -1401,7 +1401,7 @@ public class InGameManager : MonoBehaviour
 
             remainScopeTimeGameZoomUI.gameObject.SetActive(false);
 			warringAlertUI.gameObject.SetActive(false);
-			Common.InGmaeManager.magzineInfoUI.ResetForwardTweener(true);
+			Common.InGameManager.magzineInfoUI.ResetForwardTweener(true);
 
 			stageInfoTop.remainBulletLabel.text = mainPlayer.equipGunController.remainBulletCount.ToString();
 
@@ -2971,19 +2971,19 @@ public class InGameManager : MonoBehaviour
 		RifleData rifleData = GameDataBase.GetInstance().GetRifleData((int)Common.mainUserInfo.currentRiffleIndex);
         if(0 >= (int)rifleData.durability && weaponRepairAlert.activeInHierarchy)
         {
-            Common.InGmaeManager.weaponRepairAlert.SetActive(false);
+            Common.InGameManager.weaponRepairAlert.SetActive(false);
             return;
         }
 
         if (0 < (int)rifleData.durability && 0 < (int)Common.mainUserInfo.riffleDurability[(int)Common.mainUserInfo.currentRiffleIndex] && weaponRepairAlert.activeInHierarchy)
         {
-            Common.InGmaeManager.weaponRepairAlert.SetActive(false);
+            Common.InGameManager.weaponRepairAlert.SetActive(false);
             return;
         }
 
         if (0 < (int)rifleData.durability && 0 >= (int)Common.mainUserInfo.riffleDurability[(int)Common.mainUserInfo.currentRiffleIndex] && false == weaponRepairAlert.activeInHierarchy)
         {
-            Common.InGmaeManager.weaponRepairAlert.SetActive(true);
+            Common.InGameManager.weaponRepairAlert.SetActive(true);
             return;
         }
     }

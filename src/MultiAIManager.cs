@@ -15,8 +15,8 @@ public class MultiAIManager : SA.Common.Pattern.Singleton<MultiAIManager> {
 	private bool isAiming;
 
 	void Update () {
-		if (isMultiAIStart && !isAiming && null != Common.InGmaeManager && Common.InGmaeManager.rivalPlayer.isPlayerControl) {
-			StartCoroutine(PlayTurn(Common.InGmaeManager.rivalPlayer));
+		if (isMultiAIStart && !isAiming && null != Common.InGameManager && Common.InGameManager.rivalPlayer.isPlayerControl) {
+			StartCoroutine(PlayTurn(Common.InGameManager.rivalPlayer));
 		}
 	}
 
@@ -36,8 +36,8 @@ public class MultiAIManager : SA.Common.Pattern.Singleton<MultiAIManager> {
 			// A point in the middle of the ring's band, on a random side of the centre.
 			float radius = StageControllerBase.RingRadius(GetTargetNo()) - 0.025f;
 			float angle = Random.Range(0f, 6.2832f);
-			Vector3 point = Common.InGmaeManager.stageController.targetBoard.position + new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0f) * radius;
-			rival.transform.localRotation = Quaternion.Euler(BulletController.AimAt(rival.userInfo, rival.transform.position, point, Common.InGmaeManager.windVector));
+			Vector3 point = Common.InGameManager.stageController.targetBoard.position + new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0f) * radius;
+			rival.transform.localRotation = Quaternion.Euler(BulletController.AimAt(rival.userInfo, rival.transform.position, point, Common.InGameManager.windVector));
 			rival.OnShoot();
 		}
 		isAiming = false;

@@ -25,8 +25,8 @@ public class PlayerManager : MonoBehaviour {
 	public void Initilaize()
 	{
 		equipGunController = GetComponentInChildren<GunController>();
-		if (this == Common.InGmaeManager.mainPlayer) {
-			UIEventListener.Get(Common.InGmaeManager.contButton.gameObject).onDrag = OnDragAim;
+		if (this == Common.InGameManager.mainPlayer) {
+			UIEventListener.Get(Common.InGameManager.contButton.gameObject).onDrag = OnDragAim;
 		}
 		ResetPlayerItem();
 		SetWaitPosition();
@@ -104,16 +104,16 @@ public class PlayerManager : MonoBehaviour {
 		player.isTouchDragStart = true;
 		Vector3 euler = player.transform.localRotation.eulerAngles;
 		player.transform.localRotation = Quaternion.Euler(euler.x - delta.y * AimSpeed, euler.y + delta.x * AimSpeed, euler.z);
-		ShowTutorial(Common.InGmaeManager.tutorial_2_Aim_Desc, Common.InGmaeManager.tutorial_3_Shot_Desc);
+		ShowTutorial(Common.InGameManager.tutorial_2_Aim_Desc, Common.InGameManager.tutorial_3_Shot_Desc);
 		if (NetworkManager.Instance.isConnected) {
-			Common.InGmaeManager.SendMoveAim(player.transform.localRotation.eulerAngles);
+			Common.InGameManager.SendMoveAim(player.transform.localRotation.eulerAngles);
 		}
 	}
 
 	private PlayerManager GetControlPlayer()
 	{
 		if (!isPlayerControl && GamePlayMode.OfflineBattle == GameManager.Instance.gamePlayMode) {
-			return Common.InGmaeManager.rivalPlayer;
+			return Common.InGameManager.rivalPlayer;
 		}
 		return this;
 	}
@@ -122,34 +122,34 @@ public class PlayerManager : MonoBehaviour {
 	{
 		isZoom = true;
 		remainZoomTime = zoomTime;
-		Common.InGmaeManager.remainScopeTimeGameZoomUI.gameObject.SetActive(true);
-		ShowTutorial(Common.InGmaeManager.tutorial_1_EquipRifle_Desc, Common.InGmaeManager.tutorial_2_Aim_Desc);
+		Common.InGameManager.remainScopeTimeGameZoomUI.gameObject.SetActive(true);
+		ShowTutorial(Common.InGameManager.tutorial_1_EquipRifle_Desc, Common.InGameManager.tutorial_2_Aim_Desc);
 		if (NetworkManager.Instance.isConnected) {
-			Common.InGmaeManager.SendEquipWeapon();
+			Common.InGameManager.SendEquipWeapon();
 		}
 	}
 
 	private void DropScope()
 	{
 		SetWaitPosition();
-		Common.InGmaeManager.remainScopeTimeGameZoomUI.gameObject.SetActive(false);
+		Common.InGameManager.remainScopeTimeGameZoomUI.gameObject.SetActive(false);
 		if (NetworkManager.Instance.isConnected) {
-			Common.InGmaeManager.SendEquipWeaponCancel();
+			Common.InGameManager.SendEquipWeaponCancel();
 		}
 	}
 
 	private void Fire()
 	{
-		Fire(BulletController.PathStep(transform.rotation * Vector3.forward, Common.InGmaeManager.windVector, userInfo));
+		Fire(BulletController.PathStep(transform.rotation * Vector3.forward, Common.InGameManager.windVector, userInfo));
 	}
 
 	private void Fire(Vector3 step)
 	{
 		isZoom = false;
 		shootLastHitRotation = transform.localRotation.eulerAngles;
-		ShowTutorial(Common.InGmaeManager.tutorial_3_Shot_Desc, null);
+		ShowTutorial(Common.InGameManager.tutorial_3_Shot_Desc, null);
 		equipGunController.Shoot(this, step);
-		Common.InGmaeManager.StartCoroutine(Common.InGmaeManager.SetGameState(InGameFlowState.FlyBullet));
+		Common.InGameManager.StartCoroutine(Common.InGameManager.SetGameState(InGameFlowState.FlyBullet));
 	}
 
 	/// <summary>

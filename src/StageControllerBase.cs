@@ -118,7 +118,7 @@ public class StageControllerBase : MonoBehaviour {
 		if (StageEndState.NotYet != stageEndState) {
 			return true;
 		}
-		if (!isForce && !isTimeOut && 0 < Common.InGmaeManager.mainPlayer.equipGunController.remainBulletCount) {
+		if (!isForce && !isTimeOut && 0 < Common.InGameManager.mainPlayer.equipGunController.remainBulletCount) {
 			return false;
 		}
 		stageEndState = (stageData.score0 <= currentScore) ? StageEndState.Success : StageEndState.Fail;

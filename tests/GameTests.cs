@@ -107,7 +107,7 @@ public class StageRuleTests : SceneTest
 		EngineLoop.Run(3f);
 		game.OnNextStage();
 		EngineLoop.Run(4f);
-		Assert.Same(game, Common.InGmaeManager);
+		Assert.Same(game, Common.InGameManager);
 		Assert.Equal(1, (int)Common.nowStageData.index);
 		Assert.Equal("5", game.stageInfoTop.remainBulletLabel.text);
 
@@ -116,9 +116,9 @@ public class StageRuleTests : SceneTest
 		EngineLoop.Run(3f);
 		game.OnNextStage();
 		EngineLoop.Run(1f);
-		Assert.NotSame(game, Common.InGmaeManager);
+		Assert.NotSame(game, Common.InGameManager);
 		Assert.Equal("3_InGame_Desert", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-		game = Common.InGmaeManager;
+		game = Common.InGameManager;
 		EngineLoop.Run(4f);
 		Assert.Equal(2, (int)game.stageController.stageData.index);
 

@@ -12,7 +12,7 @@ public abstract class SceneTest : GameTest
 		Common.mainUserInfo.SaveData();
 		GameDataBase.GetInstance().Initialize();
 		Program.Start(mode, index);
-		game = Common.InGmaeManager;
+		game = Common.InGameManager;
 	}
 
 	/// <summary>
