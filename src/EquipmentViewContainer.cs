@@ -868,7 +868,7 @@ public class EquipmentViewContainer : MonoBehaviour {
 		// Only a connected player gets a cloud save. The loading panel is toggled on here and
 		// toggled off again by EndCloudSave.
 		if (UM_GameServiceManager.Instance.ConnectionSate == UM_ConnectionState.CONNECTED) {
-			SetLoding();
+			SetLoading();
 			GameCloudSaveManager.Instance.SaveToCloud (gameObject, "EndCloudSave", true);
 		} else {
 			PopupDialogController.Create(StringDatabase.GetString("UI_DialogTitleMessage"), 
@@ -1085,7 +1085,7 @@ public class EquipmentViewContainer : MonoBehaviour {
 	/// Outside the lobby this flips the in-game loading panel each time it is called, so calls must
 	/// come in pairs.
 	/// </summary>
-	public void SetLoding() {
+	public void SetLoading() {
 		if (MainLobbyController._instance != null) {
 			MainLobbyController._instance.SetLoading ();
 		} else if(Common.InGameManager.loadingTopPanel.activeInHierarchy) {
@@ -1096,7 +1096,7 @@ public class EquipmentViewContainer : MonoBehaviour {
 	}
 	
 	public void EndCloudSave(string endCloudSaveResultDesc) {
-		SetLoding();
+		SetLoading();
 		PopupDialogController.Create(StringDatabase.GetString("UI_DialogTitleMessage"), 
 			                             StringDatabase.GetString("UI_BuyItemCompleteDesc") + " \n" + endCloudSaveResultDesc, PopupType.MB_OK, 
 			                             null, "OnConfirm", "OnCancel", string.Empty, false);

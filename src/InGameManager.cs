@@ -150,10 +150,10 @@ public class InGameManager : MonoBehaviour
 			uiRoot.fitHeight = true;
 		}
 		isGameStart = false;
-		StartCoroutine(Initilaize());
+		StartCoroutine(Initialize());
 	}
 
-	IEnumerator Initilaize()
+	IEnumerator Initialize()
 	{
 		isGoMainLobby = false;
 
@@ -289,7 +289,7 @@ public class InGameManager : MonoBehaviour
             mainPlayer.userInfo = Common.mainUserInfo;
         }
 
-        mainPlayer.Initilaize();
+        mainPlayer.Initialize();
 
         if (GamePlayMode.Single_Stage == GameManager.Instance.gamePlayMode || GameManager.Instance.gamePlayMode == GamePlayMode.Single_Mode || GameManager.Instance.gamePlayMode == GamePlayMode.Single_Mini)
         {
@@ -304,14 +304,14 @@ public class InGameManager : MonoBehaviour
             }
 
             rivalPlayer.userInfo = Common.rivalUserInfo;
-            rivalPlayer.Initilaize();
+            rivalPlayer.Initialize();
 
             mainPlayer.gameObject.SetActive(NetworkManager.Instance.isFirstPlayer);
             rivalPlayer.gameObject.SetActive(!NetworkManager.Instance.isFirstPlayer);
         }
 
 
-		multiTunbaseInfoTop.ResetTimmer (NetworkManager.Instance.isFirstPlayer);
+		multiTunbaseInfoTop.ResetTimer (NetworkManager.Instance.isFirstPlayer);
 
         tutorial_1_EquipRifle_Desc.SetActive(false);
         tutorial_2_Aim_Desc.SetActive(false);
@@ -408,7 +408,7 @@ public class InGameManager : MonoBehaviour
     {
 		loadingTopPanel.SetActive (true);
 
-        AdMobMediationManager.Instance.ShowRewardBasedVideo(OnAdCallback, OnAdCancleCallback);
+        AdMobMediationManager.Instance.ShowRewardBasedVideo(OnAdCallback, OnAdCancelCallback);
     }
 
     public void OnAdCallback(AdMobMediationManager.AdsResult adResult, string msg)
@@ -435,7 +435,7 @@ public class InGameManager : MonoBehaviour
 		ContinueStage();
     }
 
-    public void OnAdCancleCallback()
+    public void OnAdCancelCallback()
     {
         loadingTopPanel.SetActive(false);
     }
@@ -453,7 +453,7 @@ public class InGameManager : MonoBehaviour
 		mainPlayer.isPlayerControl = false;
 		exitDialogObject = PopupDialogController.Create(StringDatabase.GetString("UI_DialogTitleExit"), StringDatabase.GetString("UI_EndGameGoToLobby"), PopupType.MB_OKCancle, this.gameObject, "OnExitButtonConfirm", "OnExitButtonCancel");
 
-		multiTunbaseInfoTop.PauseTimmer ();
+		multiTunbaseInfoTop.PauseTimer ();
 
 		Time.timeScale = 0f;
 		stageController.AllStopMoveTarget(true);
@@ -645,7 +645,7 @@ public class InGameManager : MonoBehaviour
 	{
 		mainPlayer.isPlayerControl = true;
 
-		multiTunbaseInfoTop.StartTimmer ();
+		multiTunbaseInfoTop.StartTimer ();
 
 		Time.timeScale = 1f;
 		stageController.AllStopMoveTarget (false);
@@ -764,7 +764,7 @@ public class InGameManager : MonoBehaviour
         }
     }
 
-    public void RefrashComboCount(int comboCount, bool isReset = false)
+    public void RefreshComboCount(int comboCount, bool isReset = false)
 	{
 		comboGroups.SetActive (true);
 		comboGroups.GetComponentInChildren<UILabel> ().text = comboCount.ToString ();
@@ -896,7 +896,7 @@ public class InGameManager : MonoBehaviour
 
             StartCoroutine(SetGameState(InGameFlowState.Start));
 
-            IntializeDebugInfo();
+            InitializeDebugInfo();
 
 			if(GamePlayMode.Multi_1 <= GameManager.Instance.gamePlayMode && GameManager.Instance.gamePlayMode <= GamePlayMode.Multi_5 && !NetworkManager.Instance.isConnected && MultiAIManager.Instance.isMultiAIStart && !isInitialize)
 			{
@@ -1045,7 +1045,7 @@ public class InGameManager : MonoBehaviour
 				}
 
                 isInitialize = true;
-                NetworkManager.Instance.SendLoadingCompelte();
+                NetworkManager.Instance.SendLoadingComplete();
 
 				if(GameManager.Instance.gamePlayMode == GamePlayMode.OfflineBattle)
 				{
@@ -1207,8 +1207,8 @@ public class InGameManager : MonoBehaviour
                 if (false == NetworkManager.Instance.isDeathMatch)
                 {
                     NetworkManager.Instance.isDeathMatch = true;
-                    multiTunbaseInfoTop.ResetShootOfValue(true);
-                    multiTunbaseInfoTop.ResetShootOfValue(false);
+                    multiTunbaseInfoTop.ResetShootOffValue(true);
+                    multiTunbaseInfoTop.ResetShootOffValue(false);
                     Instantiate(Common.ResourceLoad("Prefabs/UI/ShootOffNoticePopup",FileType.prefab,true), Vector3.zero, Quaternion.identity,uiPopupCenterPanel.transform);
                     yield return new WaitForSeconds(4);
                 }
@@ -1221,7 +1221,7 @@ public class InGameManager : MonoBehaviour
             }
 
 
-            multiTunbaseInfoTop.ResetTimmer(NetworkManager.Instance.isMyTurn);
+            multiTunbaseInfoTop.ResetTimer(NetworkManager.Instance.isMyTurn);
 
             if (NetworkManager.Instance.isMyTurn)
             {
@@ -1311,7 +1311,7 @@ public class InGameManager : MonoBehaviour
 
             if (GameManager.Instance.gamePlayMode != GamePlayMode.OfflineBattle)
             {
-                multiTunbaseInfoTop.StartTimmer();
+                multiTunbaseInfoTop.StartTimer();
                 rivalTurnAlertUI.SetActive(!NetworkManager.Instance.isMyTurn);
             }
 
@@ -1383,11 +1383,11 @@ public class InGameManager : MonoBehaviour
         break;
 		case InGameFlowState.FlyBullet:
 			SetTimeTickSound(false);
-			SetHeartHeatSound(false);
+			SetHeartBeatSound(false);
 			exitButton.SetActive(false);
 			if(GamePlayMode.Multi_1 <= GameManager.Instance.gamePlayMode && GameManager.Instance.gamePlayMode <= GamePlayMode.Multi_5)
 			{
-				multiTunbaseInfoTop.PauseTimmer();
+				multiTunbaseInfoTop.PauseTimer();
 
                 mainPlayer.isPlayerControl = false;
                 rivalPlayer.isPlayerControl = false;
@@ -1451,7 +1451,7 @@ public class InGameManager : MonoBehaviour
             
             isGamePlaying = false;
 			SetTimeTickSound(false);
-			SetHeartHeatSound(false);
+			SetHeartBeatSound(false);
 
             EquipmentViewContainer equipmentViewContainer = FindObjectOfType<EquipmentViewContainer>();
             if(null != equipmentViewContainer)
@@ -1492,7 +1492,7 @@ public class InGameManager : MonoBehaviour
             }
             isGamePlaying = false;    
 			SetTimeTickSound(false);
-			SetHeartHeatSound(false);
+			SetHeartBeatSound(false);
 			remainScopeTimeGameZoomUI.gameObject.SetActive(false);
 			exitButton.SetActive(false);
 			contButton.isEnabled = zoomButton.isEnabled = fireButton.isEnabled = false;
@@ -1909,7 +1909,7 @@ public class InGameManager : MonoBehaviour
 						{
 							int rand = Random.Range(0,2);
 							if(rand == 1)
-								StartCoroutine(SetAIEmotion(addScore));
+								StartCoroutine(SetAIEmoticon(addScore));
 						}
 
                     }
@@ -2001,9 +2001,9 @@ public class InGameManager : MonoBehaviour
 		if (true == MultiAIManager.Instance.isMultiAIStart)
 		{
 			if(NetworkManager.Instance.isMyTurn)
-				MultiAIManager.Instance.mybeforScore = addScore;
+				MultiAIManager.Instance.myBeforeScore = addScore;
 			else
-				MultiAIManager.Instance.mybeforScore = -1;
+				MultiAIManager.Instance.myBeforeScore = -1;
 		}
 
         this.bulletController = bulletController;
@@ -2011,7 +2011,7 @@ public class InGameManager : MonoBehaviour
 
 	private bool isHeartBeatSound = false;
 
-	void SetHeartHeatSound(bool isOn)
+	void SetHeartBeatSound(bool isOn)
 	{
 		if(isOn == true && isHeartBeatSound)
 			return;
@@ -2144,7 +2144,7 @@ public class InGameManager : MonoBehaviour
 				warringAlertUI.gameObject.SetActive (true);
 
                 if(StageEndState.NotYet == stageController.stageEndState)
-				    SetHeartHeatSound(true);
+				    SetHeartBeatSound(true);
 			}else if (0.3f > remainScopeTimeGameZoomUI.fillAmount && remainScopeTimeGameZoomUI.GetComponent<TweenAlpha>().enabled == true)
 			{	
 				remainScopeTimeGameZoomUI.color = warringAlertUI.color = Color.red;
@@ -2209,7 +2209,7 @@ public class InGameManager : MonoBehaviour
 
 	}
 
-	private float lasSendMoveAimTime = 0f;
+	private float lastSendMoveAimTime = 0f;
 
 
 	//===========Item============
@@ -2562,7 +2562,7 @@ public class InGameManager : MonoBehaviour
     {
         int emoticonIndex = int.Parse(selectedButton.name.ToString());
         
-        SendEmotionChat(emoticonIndex);
+        SendEmoticonChat(emoticonIndex);
         
         multiTunbaseInfoTop.playerInfos[0].SetEmoticon(emoticonIndex);
 
@@ -2574,7 +2574,7 @@ public class InGameManager : MonoBehaviour
 		debugButtonGroups.SetActive (!debugButtonGroups.activeInHierarchy);
 	}
 
-	public void IntializeDebugInfo()
+	public void InitializeDebugInfo()
 	{
 		zoomValueLabel.text = (Common.defaultZoomUIMeter + (Common.defaultZoomUIMeter * mainPlayer.userInfo.GetEquipScopeData().zoom)).ToString ("#.##m");
 		reloadSpeedValueLabel.text = mainPlayer.userInfo.GetAddReloadSpeed ().ToString ("0%");
@@ -2609,7 +2609,7 @@ public class InGameManager : MonoBehaviour
 
 	public void OnDecWindPower(GameObject selectedButton)
 	{
-		BulletData data = mainPlayer.userInfo.GetEquipBulletDate ();
+		BulletData data = mainPlayer.userInfo.GetEquipBulletData ();
 		data.decreaseWind = data.decreaseWind + (selectedButton.name.Contains("+") ? 0.01f : -0.01f);
 		decWindPowerLabel.text = mainPlayer.userInfo.GetDecreaseWindPower ().ToString ("0%");
 	}
@@ -2740,7 +2740,7 @@ public class InGameManager : MonoBehaviour
 
     public void SendMoveAim(Vector3 rotValue)
     {
-        if (lasSendMoveAimTime + 0.25f >= Time.time)
+        if (lastSendMoveAimTime + 0.25f >= Time.time)
             return;
         Packet_MoveAim packet = new Packet_MoveAim();
         packet.header = PacketHeader.MoveAim.ToString();
@@ -2748,7 +2748,7 @@ public class InGameManager : MonoBehaviour
         packet.rotY = rotValue.y.ToString();
         packet.rotZ = rotValue.z.ToString();
         NetworkManager.Instance.SendPacket(packet);
-        lasSendMoveAimTime = Time.time;
+        lastSendMoveAimTime = Time.time;
     }
 
     public void OnRecvMoveAim(string recvPacketStr)
@@ -2819,11 +2819,11 @@ public class InGameManager : MonoBehaviour
         StartCoroutine(SetGameState(InGameFlowState.Network_TurnTimeOut));
     }
 
-    public void SendEmotionChat(int emotionChat)
+    public void SendEmoticonChat(int emoticonIndex)
     {
         Packet_EmoticonChat packet = new Packet_EmoticonChat();
         packet.header = PacketHeader.EmoticonChat.ToString();
-        packet.emoticonIndex = emotionChat;
+        packet.emoticonIndex = emoticonIndex;
         NetworkManager.Instance.SendPacket(packet);
     }
 
@@ -2991,7 +2991,7 @@ public class InGameManager : MonoBehaviour
 
 
 
-	private IEnumerator SetAIEmotion(int point)
+	private IEnumerator SetAIEmoticon(int point)
 	{
 		int beforeTargeNo = MultiAIManager.Instance.GetTargetNo();
 		

@@ -10,7 +10,7 @@ public class MultiAIManager : SA.Common.Pattern.Singleton<MultiAIManager> {
 
 	public bool isMultiAIStart;
 	/// <summary>The player's last score; -1 after the rival's own shot.</summary>
-	public int mybeforScore = -1;
+	public int myBeforeScore = -1;
 
 	private bool isAiming;
 
@@ -25,7 +25,7 @@ public class MultiAIManager : SA.Common.Pattern.Singleton<MultiAIManager> {
 	/// </summary>
 	public int GetTargetNo()
 	{
-		return (0 < mybeforScore) ? Mathf.Clamp(mybeforScore + 1, 1, 10) : Random.Range(6, 11);
+		return (0 < myBeforeScore) ? Mathf.Clamp(myBeforeScore + 1, 1, 10) : Random.Range(6, 11);
 	}
 
 	private IEnumerator PlayTurn(PlayerManager rival)

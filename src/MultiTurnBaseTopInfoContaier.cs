@@ -22,13 +22,13 @@ public class MultiTurnBaseTopInfoContaier : MonoBehaviour {
 		foreach (MultiTurnBasePlayerInfo playerInfo in playerInfos) {
 			playerInfo.Initialize();
 		}
-		ResetTimmer(true);
+		ResetTimer(true);
 	}
 
 	/// <summary>
 	/// The timer back to the full turn, stopped, in the colour of whose turn it is.
 	/// </summary>
-	public void ResetTimmer(bool isMyTurn)
+	public void ResetTimer(bool isMyTurn)
 	{
 		isTimerRun = false;
 		remainTurnTime = TurnTime;
@@ -36,12 +36,12 @@ public class MultiTurnBaseTopInfoContaier : MonoBehaviour {
 		timerLabel.color = isMyTurn ? Color.white : Color.red;
 	}
 
-	public void PauseTimmer()
+	public void PauseTimer()
 	{
 		isTimerRun = false;
 	}
 
-	public void StartTimmer()
+	public void StartTimer()
 	{
 		isTimerRun = true;
 	}
@@ -64,7 +64,7 @@ public class MultiTurnBaseTopInfoContaier : MonoBehaviour {
 		playerInfos[isMine ? 0 : 1].scoreLabel.text = score.ToString();
 	}
 
-	public void ResetShootOfValue(bool isMine)
+	public void ResetShootOffValue(bool isMine)
 	{
 		playerInfos[isMine ? 0 : 1].shootOffLabel.text = "-";
 	}

@@ -68,7 +68,7 @@ public class NetworkManager : SA.Common.Pattern.Singleton<NetworkManager> {
 	/// <summary>
 	/// Tells the rival this side has loaded the game.
 	/// </summary>
-	public void SendLoadingCompelte()
+	public void SendLoadingComplete()
 	{
 		Packet packet = new Packet();
 		packet.header = PacketHeader.LoadingComplete.ToString();

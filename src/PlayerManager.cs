@@ -22,7 +22,7 @@ public class PlayerManager : MonoBehaviour {
 
 	private bool isZoom;
 
-	public void Initilaize()
+	public void Initialize()
 	{
 		equipGunController = GetComponentInChildren<GunController>();
 		if (this == Common.InGameManager.mainPlayer) {

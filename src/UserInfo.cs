@@ -237,7 +237,7 @@ public class UserInfo {
 		return GameDataBase.GetInstance().GetScopeData((int)currentScopeIndex);
 	}
 
-	public BulletData GetEquipBulletDate()
+	public BulletData GetEquipBulletData()
 	{
 		return GameDataBase.GetInstance().GetBulletData((int)currentBulletIndex);
 	}
@@ -255,7 +255,7 @@ public class UserInfo {
 	/// </summary>
 	public float GetAddBulletSpeed()
 	{
-		return GetEquipRifleData().power + GetEquipBulletDate().power;
+		return GetEquipRifleData().power + GetEquipBulletData().power;
 	}
 
 	/// <summary>
@@ -263,6 +263,6 @@ public class UserInfo {
 	/// </summary>
 	public float GetDecreaseWindPower()
 	{
-		return GetEquipBulletDate().decreaseWind;
+		return GetEquipBulletData().decreaseWind;
 	}
 }
