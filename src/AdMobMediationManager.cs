@@ -19,8 +19,8 @@ public class AdMobMediationManager : MonoBehaviour
 
     private static AdMobMediationManager _instance;
 
-    private int stansAssetBaanerId;
-    private bool isShowStansAssetBaaner = false;
+    private int stansAssetBannerId;
+    private bool isShowStansAssetBanner = false;
 
     float timer;
     int waitingTime;
@@ -46,7 +46,7 @@ public class AdMobMediationManager : MonoBehaviour
     private RewardBasedVideoAd _RewardBasedVideo;
 
     string bannerId = string.Empty;
-    string vidioAdLoadFailMsg = string.Empty;
+    string videoAdLoadFailMsg = string.Empty;
     string _strAdSmallBannerUnitID_Adx = string.Empty;
     string _strAdSmallBannerUnitID = string.Empty;
     string _strAdMiddleBannerUnitID = string.Empty;
@@ -439,7 +439,7 @@ public class AdMobMediationManager : MonoBehaviour
 
         // Register for ad events.
         _MiddleBannerView.OnAdLoaded += HandleNativeExpressAdLoaded;
-        _MiddleBannerView.OnAdFailedToLoad += HandleNativeExpresseAdFailedToLoad;
+        _MiddleBannerView.OnAdFailedToLoad += HandleNativeExpressAdFailedToLoad;
         _MiddleBannerView.OnAdOpening += HandleNativeExpressAdOpened;
         _MiddleBannerView.OnAdClosed += HandleNativeExpressAdClosed;
         _MiddleBannerView.OnAdLeavingApplication += HandleNativeExpressAdLeftApplication;
@@ -731,7 +731,7 @@ public class AdMobMediationManager : MonoBehaviour
         Debug.Log("HandleNativeExpressAdAdLoaded event received");
     }
 
-    public void HandleNativeExpresseAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
+    public void HandleNativeExpressAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
         Debug.Log("HandleNativeExpressAdFailedToReceiveAd event received with message: " + args.Message);
     }

@@ -29,8 +29,8 @@ public static class Common {
 	public static int[] multiPrize = { 10, 20, 30, 40, 50 };
 
 	/// <summary>The chance, in percent, that a bonus target appears on a turn, and that it is a cash one.</summary>
-	public static float apearBonusTargetPer = 30f;
-	public static float apearCashTargetPer = 20f;
+	public static float appearBonusTargetPer = 30f;
+	public static float appearCashTargetPer = 20f;
 
 	/// <summary>The zoom shown, in meters, for a scope zoom of 0, and the sight camera's field of view then.</summary>
 	public static float defaultZoomUIMeter = 100f;

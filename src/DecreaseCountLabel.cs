@@ -9,15 +9,15 @@ public class DecreaseCountLabel : MonoBehaviour {
 	}
 
 	public IEnumerator StartCounter(int startValue, float playTime, GameObject endEventListener = null, string endFunction = "") {
-		float currnetTime = 0.0f;
+		float currentTime = 0.0f;
 		int value = 0;
 
-		while(currnetTime < playTime) {
-			value = (int)Mathf.Lerp(startValue, 0, currnetTime / playTime);
+		while(currentTime < playTime) {
+			value = (int)Mathf.Lerp(startValue, 0, currentTime / playTime);
 
 			countLabel.text = value.ToString("#,0");
 
-			currnetTime += Time.deltaTime;
+			currentTime += Time.deltaTime;
 			yield return null;
 		}
 

@@ -79,7 +79,7 @@ public class EquipmentViewContainer : MonoBehaviour {
 
 	private bool isBuyItem;
 
-	private ShopData.ChargeType chargeTargetName = ShopData.ChargeType._Gold;
+	private ShopData.ChargeType chargeTargetType = ShopData.ChargeType._Gold;
 
 	// Use this for initialization
 	void Awake () {
@@ -212,10 +212,10 @@ public class EquipmentViewContainer : MonoBehaviour {
 		abilityLoseBonusMark.gameObject.SetActive (false);
 		abilityBG.SetActive (false);
 		
-        //Reset Bullte Remain Count
+        //Reset Bullet Remain Count
 		bulletRemainCountLabel.gameObject.SetActive (false);
 
-        //Abpit Item Select And Make Model View
+        //About Item Select And Make Model View
 
 		if (currentMainTab == MainMenuTab.Rifle) {
 			SoundManager.Instance.PlaySFX("std_use_rifle");
@@ -644,28 +644,28 @@ public class EquipmentViewContainer : MonoBehaviour {
 		// Each child is removed from the grid before it is destroyed. Destroy is deferred until
 		// the end of the frame, so without removal the grid would still count and lay out the dead
 		// icons.
-		int childIconObjeceCount = itemIconGrid.GetChildList().Count;
-		for (int i = 0; i < childIconObjeceCount; i++) {
-			GameObject destoryTarget = itemIconGrid.GetChild(i).gameObject;
-			itemIconGrid.RemoveChild(destoryTarget.transform);
-			UnityEngine.Object.Destroy(destoryTarget);
+		int childIconObjectCount = itemIconGrid.GetChildList().Count;
+		for (int i = 0; i < childIconObjectCount; i++) {
+			GameObject destroyTarget = itemIconGrid.GetChild(i).gameObject;
+			itemIconGrid.RemoveChild(destroyTarget.transform);
+			UnityEngine.Object.Destroy(destroyTarget);
 		}
 		itemIconGrid.GetChildList ().Clear ();
 		itemIconGrid.repositionNow = true;
 		
-		childIconObjeceCount = helpItemGrid.GetChildList().Count;
-		for (int i = 0; i < childIconObjeceCount; i++) {
-			GameObject destoryTarget = helpItemGrid.GetChild(i).gameObject;
-			helpItemGrid.RemoveChild(destoryTarget.transform);
-			UnityEngine.Object.Destroy(destoryTarget);
+		childIconObjectCount = helpItemGrid.GetChildList().Count;
+		for (int i = 0; i < childIconObjectCount; i++) {
+			GameObject destroyTarget = helpItemGrid.GetChild(i).gameObject;
+			helpItemGrid.RemoveChild(destroyTarget.transform);
+			UnityEngine.Object.Destroy(destroyTarget);
 		}
 		helpItemGrid.GetChildList ().Clear ();
 		helpItemGrid.repositionNow = true;
 		subTabShowFirstItemCount = 0;
 
 		if (currentMainTab == MainMenuTab.Rifle) {
-			Dictionary<int, RifleData>  riffleDatase = GameDataBase.GetInstance().rifleDatase;
-			foreach(var item in riffleDatase) {
+			Dictionary<int, RifleData>  rifleDatase = GameDataBase.GetInstance().rifleDatase;
+			foreach(var item in rifleDatase) {
 				InsertSubTabIcon(item.Value, (int)Common.mainUserInfo.currentRiffleIndex == item.Key, 
 				           (int)Common.mainUserInfo.riffleDurability[item.Key] != -1 );
 			}
@@ -809,11 +809,11 @@ public class EquipmentViewContainer : MonoBehaviour {
 		}
 		
 		
-		// On a shortfall, chargeTargetName remembers which currency to open in the charge shop
+		// On a shortfall, chargeTargetType remembers which currency to open in the charge shop
 		// when OnCharge runs.
 		if(buyItemGold > 0 && buyItemGold > Common.mainUserInfo.gold)
 		{
-			chargeTargetName = ShopData.ChargeType._Gold;
+			chargeTargetType = ShopData.ChargeType._Gold;
 			PopupDialogController.Create(StringDatabase.GetString("UI_DialogTitleMessage"),
 			                             StringDatabase.GetString("UI_NotEnoughGoldDesc"),
 			                             PopupType.MB_OKCancle, 
@@ -822,7 +822,7 @@ public class EquipmentViewContainer : MonoBehaviour {
 		}
 		else if(buyItemCash > 0 && buyItemCash > Common.mainUserInfo.cash)
 		{
-			chargeTargetName = ShopData.ChargeType._Dia;
+			chargeTargetType = ShopData.ChargeType._Dia;
 			PopupDialogController.Create(StringDatabase.GetString("UI_DialogTitleMessage"),
 			                             StringDatabase.GetString("UI_NotEnoughCashDesc"),
 			                             PopupType.MB_OKCancle, 
@@ -893,14 +893,14 @@ public class EquipmentViewContainer : MonoBehaviour {
 		}
 		
 		if(rifleRepairBuyType == BuyType.Gold && rifleRepairPrice > Common.mainUserInfo.gold) {
-			chargeTargetName = ShopData.ChargeType._Gold;
+			chargeTargetType = ShopData.ChargeType._Gold;
 			PopupDialogController.Create(StringDatabase.GetString("UI_DialogTitleMessage"),
 			                             StringDatabase.GetString("UI_NotEnoughGoldDesc"),
 			                             PopupType.MB_OKCancle, 
 			                             gameObject, "OnCharge", string.Empty , string.Empty, false);
 			return;
 		} else if(rifleRepairBuyType == BuyType.Dia && rifleRepairPrice > Common.mainUserInfo.cash) {
-			chargeTargetName = ShopData.ChargeType._Dia;
+			chargeTargetType = ShopData.ChargeType._Dia;
 			PopupDialogController.Create(StringDatabase.GetString("UI_DialogTitleMessage"),
 			                             StringDatabase.GetString("UI_NotEnoughCashDesc"),
 			                             PopupType.MB_OKCancle, 
@@ -949,11 +949,11 @@ public class EquipmentViewContainer : MonoBehaviour {
 	}
 	
 	public void OnSelectedHelpItemMainTab() {
-		int childIconObjeceCount = helpItemGrid.GetChildList().Count;
-		for (int i = 0; i < childIconObjeceCount; i++) {
-			GameObject destoryTarget = helpItemGrid.GetChild(i).gameObject;
-			helpItemGrid.RemoveChild(destoryTarget.transform);
-			UnityEngine.Object.Destroy(destoryTarget);
+		int childIconObjectCount = helpItemGrid.GetChildList().Count;
+		for (int i = 0; i < childIconObjectCount; i++) {
+			GameObject destroyTarget = helpItemGrid.GetChild(i).gameObject;
+			helpItemGrid.RemoveChild(destroyTarget.transform);
+			UnityEngine.Object.Destroy(destroyTarget);
 		}
 		
 		helpItemGrid.GetChildList ().Clear ();
@@ -1068,7 +1068,7 @@ public class EquipmentViewContainer : MonoBehaviour {
 		if(MainLobbyController._instance != null) {
 			// A new GameObject is created only to carry the currency name, which the lobby's
 			// charge handler parses.
-			MainLobbyController._instance.OnChargeButton(new GameObject(chargeTargetName + ""));
+			MainLobbyController._instance.OnChargeButton(new GameObject(chargeTargetType + ""));
 		} else {
 			GameObject chargeShopUI = UnityEngine.Object.Instantiate(
 				Common.ResourceLoad("Prefabs/UI/ChargeShopContainer", FileType.prefab, true),
@@ -1077,7 +1077,7 @@ public class EquipmentViewContainer : MonoBehaviour {
 			chargeShopUI.transform.localScale = new Vector3(0.935f, 0.935f, 1f);
 			chargeShopUI.transform.localPosition = Vector3.zero;
 			
-			chargeShopUI.GetComponent<ChargeShopContainer>().SetShopData(chargeTargetName, gameObject, "UpdateUserCoin", true);
+			chargeShopUI.GetComponent<ChargeShopContainer>().SetShopData(chargeTargetType, gameObject, "UpdateUserCoin", true);
 		}
 	}
 	

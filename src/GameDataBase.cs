@@ -5,7 +5,7 @@ using LitJson;
 using UnityEngine;
 
 public class GameDataBase {
-	private static GameDataBase _itemDataBase;
+	private static GameDataBase _instance;
 
 	public int timePerRewardVideo;
 	public int rewardVideoPrice;
@@ -57,10 +57,10 @@ public class GameDataBase {
 
 	public static GameDataBase GetInstance()
 	{
-		if (_itemDataBase == null) {
-			_itemDataBase = new GameDataBase();
+		if (_instance == null) {
+			_instance = new GameDataBase();
 		}
-		return _itemDataBase;
+		return _instance;
 	}
 
 	private void LoadPubItemData(ItemData itemData, JsonData jsonData)

@@ -102,7 +102,7 @@ public class InGameManager : MonoBehaviour
     public GameObject emoticonButton;
     public GameObject emoticonGroups;
 
-    private int apearBonusCount = 0;
+    private int appearBonusCount = 0;
     private GameObject bonusTargetObject;
 
     public UILabel rifleRepairNoticeLabel;
@@ -1063,7 +1063,7 @@ public class InGameManager : MonoBehaviour
                 }
             }
 
-            apearBonusCount = 0;
+            appearBonusCount = 0;
             isGameStart = true;
 
 			break;
@@ -1354,11 +1354,11 @@ public class InGameManager : MonoBehaviour
 				Destroy(bulletController);
 			}
 
-            if(null == bonusTargetObject && apearBonusCount < 3 && Random.Range(0f, 100f) < Common.apearBonusTargetPer)
+            if(null == bonusTargetObject && appearBonusCount < 3 && Random.Range(0f, 100f) < Common.appearBonusTargetPer)
             {
-                string apearTarget = ((Random.Range(0f, 100f) < Common.apearCashTargetPer) ? "/ParachuteBoxCashTarget" : "/ParachuteBoxCoinTarget");
+                string appearTarget = ((Random.Range(0f, 100f) < Common.appearCashTargetPer) ? "/ParachuteBoxCashTarget" : "/ParachuteBoxCoinTarget");
 
-                Vector3 apearPosition = new Vector3(Random.Range(-3f, 3f), 0, Random.Range(20f, 30f));
+                Vector3 appearPosition = new Vector3(Random.Range(-3f, 3f), 0, Random.Range(20f, 30f));
 
                 Transform endwallTrans = stageController.gameObject.transform.FindChild("MeterSign/End Wall");
                 if (null == endwallTrans)
@@ -1370,14 +1370,14 @@ public class InGameManager : MonoBehaviour
                 {
                     float endWallLimitZ = endwallTrans.position.z - (endwallTrans.GetComponent<BoxCollider>().transform.localScale.z / 2);
 
-                    if (endWallLimitZ < apearPosition.z)
+                    if (endWallLimitZ < appearPosition.z)
                     {
-                        apearPosition.z = endWallLimitZ - 1f;
+                        appearPosition.z = endWallLimitZ - 1f;
                     }
                 }
 
-                bonusTargetObject = Instantiate(Common.ResourceLoad("Prefabs/Target" + apearTarget, FileType.prefab, true), apearPosition, Quaternion.identity, stageController.gameObject.transform) as GameObject;
-                apearBonusCount += 1;
+                bonusTargetObject = Instantiate(Common.ResourceLoad("Prefabs/Target" + appearTarget, FileType.prefab, true), appearPosition, Quaternion.identity, stageController.gameObject.transform) as GameObject;
+                appearBonusCount += 1;
             }
             
         break;
@@ -1554,7 +1554,7 @@ public class InGameManager : MonoBehaviour
             }
 			else if(StageEndState.Success == stageController.stageEndState)
 			{
-				bool isGetRewradEXP = false;
+				bool isGetRewardEXP = false;
 				int beforeLevel = Common.mainUserInfo.level;
 
 				float beforeExp = GameDataBase.GetInstance().DisplayExp(Common.mainUserInfo.level, Common.mainUserInfo.expValue);
@@ -1565,7 +1565,7 @@ public class InGameManager : MonoBehaviour
 				if ((int)Common.mainUserInfo.currentStageIndex == (int)Common.nowStageData.index)
 				{
 					Common.mainUserInfo.currentStageIndex = Common.nowStageData.index + 1;
-					isGetRewradEXP = true;
+					isGetRewardEXP = true;
                 }
 
      
@@ -1603,7 +1603,7 @@ public class InGameManager : MonoBehaviour
 
 				stageSuccessResultGroup.SetActive(true);
 
-				if (isGetRewradEXP == false)
+				if (isGetRewardEXP == false)
 				{
 					stageSuccessResultGroup.transform.FindChild("UserInfoGroup").gameObject.SetActive(false);
 
@@ -1615,7 +1615,7 @@ public class InGameManager : MonoBehaviour
                     {
                         stageSuccessResultGroup.transform.FindChild("UserInfoGroup/Progress Bar/ProgressLabel").GetComponent<UILabel>().text = "MAX";
                         stageSuccessResultGroup.transform.FindChild("UserInfoGroup/Progress Bar").GetComponent<UISlider>().value = 1f;
-                        isGetRewradEXP = false;
+                        isGetRewardEXP = false;
                     }
                     else
                     {
@@ -1640,7 +1640,7 @@ public class InGameManager : MonoBehaviour
 
 				float currentRewardEXP = 0;
 
-				while (isGetRewradEXP)
+				while (isGetRewardEXP)
 				{
 					float timer = 20f * ((int)Common.nowStageData.rewardExp / 10f);
 
@@ -1695,7 +1695,7 @@ public class InGameManager : MonoBehaviour
 
 				bool isOpenMenu = false;
 				bool isLevelup = false;
-				if (isGetRewradEXP)
+				if (isGetRewardEXP)
 				{
 					isLevelup = Common.mainUserInfo.SetUserExpIsLevelUp ((int)Common.nowStageData.rewardExp);
 				}
@@ -1939,16 +1939,16 @@ public class InGameManager : MonoBehaviour
 			}
 
 
-			string missSoundName = string.Empty;
+			string voiceSoundName = string.Empty;
 
 			if(isBonusPopup)
-				missSoundName = "voice_bonus";
+				voiceSoundName = "voice_bonus";
 			else if(0 < addScore && addScore <= 9)
-				missSoundName = "voice_" + addScore.ToString();
+				voiceSoundName = "voice_" + addScore.ToString();
 			else if(9 < addScore)
-				missSoundName = "voice_high_" + soundComboCount.ToString();
+				voiceSoundName = "voice_high_" + soundComboCount.ToString();
 			else
-				missSoundName = "voice_missshot";
+				voiceSoundName = "voice_missshot";
 
             if (12 == addScore)
             {
@@ -1956,9 +1956,9 @@ public class InGameManager : MonoBehaviour
                 SoundManager.Instance.PlaySFX("std_headshot");
             }
             
-			if(0 < missSoundName.Length)
+			if(0 < voiceSoundName.Length)
 			{
-				SoundManager.Instance.PlaySFX(missSoundName, 0.5f);
+				SoundManager.Instance.PlaySFX(voiceSoundName, 0.5f);
 			}
 
 			if(10 <= addScore)
@@ -2898,12 +2898,12 @@ public class InGameManager : MonoBehaviour
         changeDefaltBulletNoticeLabel.gameObject.SetActive(false);
     }
 
-    private void OnApplicationPause(bool isFocus)
+    private void OnApplicationPause(bool isPause)
     {
 		if (GameManager.Instance.isPurchasing)
 			return;
 		
-        if ((isMultiPauseLeaveRoom == false && isFocus != false) && (GamePlayMode.Multi_1 <= GameManager.Instance.gamePlayMode && GameManager.Instance.gamePlayMode <= GamePlayMode.Multi_5))
+        if ((isMultiPauseLeaveRoom == false && isPause != false) && (GamePlayMode.Multi_1 <= GameManager.Instance.gamePlayMode && GameManager.Instance.gamePlayMode <= GamePlayMode.Multi_5))
         {
             isMultiPauseLeaveRoom = true;
 
@@ -2914,7 +2914,7 @@ public class InGameManager : MonoBehaviour
                 OnDisconnected();
             }
         }
-        else if(isFocus)
+        else if(isPause)
         {
             if(GameManager.Instance.gamePlayMode == GamePlayMode.Single_Stage || GameManager.Instance.gamePlayMode == GamePlayMode.Single_Mode || GameManager.Instance.gamePlayMode == GamePlayMode.Single_Mini)
             {

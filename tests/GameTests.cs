@@ -209,8 +209,8 @@ public class StageRuleTests : SceneTest
 	[Fact]
 	public void BonusTargetThatAppearsIsHitFirstWhenTheShotPassesThroughIt()
 	{
-		Common.apearBonusTargetPer = 100f;
-		Common.apearCashTargetPer = 0f;
+		Common.appearBonusTargetPer = 100f;
+		Common.appearCashTargetPer = 0f;
 		try
 		{
 			Play(GamePlayMode.Single_Stage);
@@ -225,8 +225,8 @@ public class StageRuleTests : SceneTest
 		}
 		finally
 		{
-			Common.apearBonusTargetPer = 30f;
-			Common.apearCashTargetPer = 20f;
+			Common.appearBonusTargetPer = 30f;
+			Common.appearCashTargetPer = 20f;
 		}
 	}
 
