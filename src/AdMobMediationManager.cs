@@ -217,7 +217,6 @@ public class AdMobMediationManager : MonoBehaviour
 
         if (_Interstitial_Adx != null)
             _Interstitial_Adx.Destroy();
-        _Interstitial_Adx = null;
         _Interstitial_Adx = new InterstitialAd(_strAdInterstitialUnitID_Adx);
 
         // Called when an ad request has successfully loaded.
@@ -245,9 +244,6 @@ public class AdMobMediationManager : MonoBehaviour
             _Interstitial_Adx.OnAdClosed += OnCloseInterstitialAdx;
 
         GameManager.Instance.showedInterstitialAdCount = 0;
-        IsPlayingBGM = false;
-        IsPlayingSFX = false;
-
         // Audio state is captured before muting. Only the channels that were on are later
         // restored, so a channel the player had turned off stays off.
         IsPlayingBGM = SoundManager.Instance.IsPlayBGM();
@@ -336,7 +332,6 @@ public class AdMobMediationManager : MonoBehaviour
 
         if (_Interstitial != null)
             _Interstitial.Destroy();
-        _Interstitial = null;
         _Interstitial = new InterstitialAd(_strAdInterstitialUnitID);
 
         // Called when an ad request has successfully loaded.
@@ -364,9 +359,6 @@ public class AdMobMediationManager : MonoBehaviour
             _Interstitial.OnAdClosed += OnCloseInterstitial;
 
         GameManager.Instance.showedInterstitialAdCount = 0;
-        IsPlayingBGM = false;
-        IsPlayingSFX = false;
-
         IsPlayingBGM = SoundManager.Instance.IsPlayBGM();
         IsPlayingSFX = Prefs.GetBoolean(PrefsKeys.SettingSFX, true);
 
@@ -656,8 +648,7 @@ public class AdMobMediationManager : MonoBehaviour
         _Interstitial_Adx.OnAdLoaded -= HandleInterstitialLoadedAdx;
         _Interstitial_Adx.OnAdFailedToLoad -= HandleInterstitialFailedToLoadAdx;
 
-        if (_Interstitial_Adx != null)
-            _Interstitial_Adx = null;
+        _Interstitial_Adx = null;
 
         // Falls back to the second interstitial source. That source's own failure handler starts
         // no further load, so there is no retry loop.

@@ -50,9 +50,7 @@ public class CrossMainBannerController : MonoBehaviour {
 	}
 
 	public void OnClickBanner () {
-		string url = string.Empty;
-
-		url = crossMainBannerData.market_google_url;
+		string url = crossMainBannerData.market_google_url;
 
 		Application.OpenURL (url);
 	}

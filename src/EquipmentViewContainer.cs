@@ -153,8 +153,7 @@ public class EquipmentViewContainer : MonoBehaviour {
 		rifleRepairPrice = 0;
 		rifleRepairBuyType = BuyType.Size;
 		
-		int selectedItemIndex = -1;
-		selectedItemIndex = Int32.Parse (selectedItem.name);
+		int selectedItemIndex = Int32.Parse (selectedItem.name);
 
 		if (null != nowSelectedItem) {
 			nowSelectedItem.transform.FindChild("SelectedLine").gameObject.SetActive(false);
@@ -610,7 +609,7 @@ public class EquipmentViewContainer : MonoBehaviour {
 		}
 		if(itemType == ItemType.Bullet)
 		{
-			nowModelInView.transform.FindChild("BulletResourcePoint").gameObject.transform.FindChild("windArrow").gameObject.SetActive(false);
+			nowModelInView.transform.FindChild("BulletResourcePoint").FindChild("windArrow").gameObject.SetActive(false);
 		}
 	}
 	
@@ -724,7 +723,7 @@ public class EquipmentViewContainer : MonoBehaviour {
 		}
 
 		GameObject itemIconResource = Common.ResourceLoad("Prefabs/UI/ItemIconContainer", FileType.prefab, true) as GameObject;
-		ItemIconContainer insertIconInstance = NGUITools.AddChild(itemIconGrid.gameObject, (GameObject)itemIconResource).GetComponent<ItemIconContainer>();
+		ItemIconContainer insertIconInstance = NGUITools.AddChild(itemIconGrid.gameObject, itemIconResource).GetComponent<ItemIconContainer>();
 		insertIconInstance.SetItemIcon(itemData, isHave, isEquip);
 
 		UIHelper.AddOnClickEventForNGUI(this, insertIconInstance.gameObject.GetComponent<UIButton>(), "OnSelectedItem", insertIconInstance.gameObject, null);
@@ -832,17 +831,17 @@ public class EquipmentViewContainer : MonoBehaviour {
 		
 		string itemName = string.Empty;
 		if(currentMainTab == MainMenuTab.Rifle) {
-			itemName = string.Format (StringDatabase.GetString("RIFLE_" + Int32.Parse(nowSelectedItem.name)));
+			itemName = StringDatabase.GetString("RIFLE_" + Int32.Parse(nowSelectedItem.name));
 			}
 		else if (currentMainTab == MainMenuTab.Bullet) {
-			itemName = string.Format (StringDatabase.GetString("BULLET_" + Int32.Parse(nowSelectedItem.name)));
+			itemName = StringDatabase.GetString("BULLET_" + Int32.Parse(nowSelectedItem.name));
 		}  else if (currentMainTab == MainMenuTab.Sights) {
-			itemName = string.Format (StringDatabase.GetString("SIGHTS_" + Int32.Parse(nowSelectedItem.name)));
+			itemName = StringDatabase.GetString("SIGHTS_" + Int32.Parse(nowSelectedItem.name));
 		}  else if (currentMainTab == MainMenuTab.Gear) {
-			itemName = string.Format (StringDatabase.GetString("GEAR_" + Int32.Parse(nowSelectedItem.name)));
+			itemName = StringDatabase.GetString("GEAR_" + Int32.Parse(nowSelectedItem.name));
 		} else if (currentMainTab == MainMenuTab.HelpItem) {
-			itemName = string.Format (StringDatabase.GetString("HELP_" + 
-			                           nowSelectedItem.GetComponent<HelpItemContainer>().helpItemData.index));
+			itemName = StringDatabase.GetString("HELP_" + 
+			                           nowSelectedItem.GetComponent<HelpItemContainer>().helpItemData.index);
 		}
 		
 		PopupDialogController.Create(StringDatabase.GetString("UI_DialogTitleMessage"), 
@@ -1061,14 +1060,14 @@ public class EquipmentViewContainer : MonoBehaviour {
 		chargeShopUI.transform.localPosition = Vector3.zero;
 		
 		chargeShopUI.GetComponent<ChargeShopContainer>().SetShopData(
-			EnumUtil<ShopData.ChargeType>.Parse(button.name.ToString()), gameObject, "UpdateUserCoin", true);
+			EnumUtil<ShopData.ChargeType>.Parse(button.name), gameObject, "UpdateUserCoin", true);
 	}
 	
 	public void OnCharge() {
 		if(MainLobbyController._instance != null) {
 			// A new GameObject is created only to carry the currency name, which the lobby's
 			// charge handler parses.
-			MainLobbyController._instance.OnChargeButton(new GameObject(chargeTargetType + ""));
+			MainLobbyController._instance.OnChargeButton(new GameObject(chargeTargetType.ToString()));
 		} else {
 			GameObject chargeShopUI = UnityEngine.Object.Instantiate(
 				Common.ResourceLoad("Prefabs/UI/ChargeShopContainer", FileType.prefab, true),

@@ -170,7 +170,7 @@ public class GameDataBase {
 			data.score2 = (int)datas["score2"];
 			data.limitBullet = (int)datas["limit_bullet"];
 			data.limitTime = (int)datas["limit_time"];
-			data.isRushMode = ((int)datas["is_rush"] == 0) ? false : true;
+			data.isRushMode = (int)datas["is_rush"] != 0;
 			// Wind is stored in tenths, for example 25 becomes 2.5f. The same scale applies to
 			// scope zoom.
 			data.windMin = (int)datas["wind_min"] / 10.0f;

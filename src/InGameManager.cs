@@ -515,7 +515,7 @@ public class InGameManager : MonoBehaviour
     {
         Debug.Log("Restart");
 
-        if ((bool)Prefs.GetBoolean(PrefsKeys.SettingSFX, true) && mainPlayer.audioListener.activeInHierarchy == false)
+        if (Prefs.GetBoolean(PrefsKeys.SettingSFX, true) && mainPlayer.audioListener.activeInHierarchy == false)
             mainPlayer.audioListener.SetActive(true);
 		if (loadingTopPanel.activeInHierarchy)
 			loadingTopPanel.SetActive (false);
@@ -592,7 +592,7 @@ public class InGameManager : MonoBehaviour
     {
         Debug.Log("NextStage");
 
-        if ((bool)Prefs.GetBoolean(PrefsKeys.SettingSFX, true) && mainPlayer.audioListener.activeInHierarchy == false)
+        if (Prefs.GetBoolean(PrefsKeys.SettingSFX, true) && mainPlayer.audioListener.activeInHierarchy == false)
             mainPlayer.audioListener.SetActive(true);
         if (loadingTopPanel.activeInHierarchy)
             loadingTopPanel.SetActive(false);
@@ -823,8 +823,6 @@ public class InGameManager : MonoBehaviour
 
 	public IEnumerator SetGameState(InGameFlowState state)
     {
-		InGameFlowState beforeState = gameFlowState;
-
 		gameFlowState = state;
         
 		switch (gameFlowState)
@@ -1623,7 +1621,7 @@ public class InGameManager : MonoBehaviour
                         float maxNum = GameDataBase.GetInstance().DisplayNextExp(Common.mainUserInfo.level);
 
                         stageSuccessResultGroup.transform.FindChild("UserInfoGroup/Progress Bar/ProgressLabel").GetComponent<UILabel>().text = string.Format("{0}/{1}", nowNum, maxNum);
-                        stageSuccessResultGroup.transform.FindChild("UserInfoGroup/Progress Bar").GetComponent<UISlider>().value = (nowNum * 1f) / (maxNum * 1f);
+                        stageSuccessResultGroup.transform.FindChild("UserInfoGroup/Progress Bar").GetComponent<UISlider>().value = nowNum / maxNum;
                     }
                     
 					stageSuccessResultGroup.transform.FindChild("UserInfoGroup").gameObject.SetActive(true);
@@ -1683,7 +1681,7 @@ public class InGameManager : MonoBehaviour
                             float maxNum = GameDataBase.GetInstance().DisplayNextExp(beforeLevel);
 
                             stageSuccessResultGroup.transform.FindChild("UserInfoGroup/Progress Bar/ProgressLabel").GetComponent<UILabel>().text = string.Format("{0}/{1}", nowNum, maxNum);
-                            stageSuccessResultGroup.transform.FindChild("UserInfoGroup/Progress Bar").GetComponent<UISlider>().value = (nowNum * 1f) / (maxNum * 1f);
+                            stageSuccessResultGroup.transform.FindChild("UserInfoGroup/Progress Bar").GetComponent<UISlider>().value = nowNum / maxNum;
                         }
                         break;
                     }
@@ -1713,7 +1711,7 @@ public class InGameManager : MonoBehaviour
                     float maxNum = GameDataBase.GetInstance().DisplayNextExp(Common.mainUserInfo.level);
 
                     stageSuccessResultGroup.transform.FindChild("UserInfoGroup/Progress Bar/ProgressLabel").GetComponent<UILabel>().text = string.Format("{0}/{1}", nowNum, maxNum);
-                    stageSuccessResultGroup.transform.FindChild("UserInfoGroup/Progress Bar").GetComponent<UISlider>().value = (nowNum * 1f) / (maxNum * 1f);
+                    stageSuccessResultGroup.transform.FindChild("UserInfoGroup/Progress Bar").GetComponent<UISlider>().value = nowNum / maxNum;
                 }
 
 
@@ -2132,7 +2130,7 @@ public class InGameManager : MonoBehaviour
 			}
             if (0.5f < remainScopeTimeGameZoomUI.fillAmount)
             {
-                remainScopeTimeGameZoomUI.GetComponent<UISprite>().color = Color.cyan;
+                remainScopeTimeGameZoomUI.color = Color.cyan;
                 warringAlertUI.GetComponent<TweenAlpha>().enabled = remainScopeTimeGameZoomUI.GetComponent<TweenAlpha>().enabled = false;
             }
 			else if (0.5f >= remainScopeTimeGameZoomUI.fillAmount && false == remainScopeTimeGameZoomUI.GetComponent<TweenAlpha>().enabled)
@@ -2560,7 +2558,7 @@ public class InGameManager : MonoBehaviour
 
     public void OnSelectedEmoticon(GameObject selectedButton)
     {
-        int emoticonIndex = int.Parse(selectedButton.name.ToString());
+        int emoticonIndex = int.Parse(selectedButton.name);
         
         SendEmoticonChat(emoticonIndex);
         
