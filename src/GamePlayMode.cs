@@ -1,6 +1,6 @@
 /// <summary>
-/// The play mode the game scene runs. The multiplayer modes are Multi_1 to Multi_5 in a row, and Multi_1
-/// is 3: the code tests the range and indexes the prizes with (mode - 3).
+/// The play mode the game scene runs. The multiplayer modes are Multi_1 to Multi_5 in a row: the code tests
+/// the range and indexes the prizes with (mode - Multi_1).
 /// </summary>
 public enum GamePlayMode {
 	Single_Stage,
