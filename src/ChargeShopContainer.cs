@@ -59,7 +59,7 @@ public class ChargeShopContainer : MonoBehaviour {
 	public ShopData purchaseShopData = null;
 
 	/// <summary>
-	/// Shop 종료시 Destory 여부.
+	/// Shop 종료시 Destroy 여부.
 	/// </summary>
 	public bool objDestroy = false;
 
